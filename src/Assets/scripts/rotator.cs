@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class rotator : MonoBehaviour {
+
+	public Vector3 speed;
+
+	// Use this for initialization
+	void Start () {
+
+	}
+	
+	// Update is called once per frame
+	void Update () {
+
+		transform.Rotate (speed * Time.deltaTime);
+
+	}
+}
