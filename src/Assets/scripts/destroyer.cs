@@ -1,7 +1,5 @@
 using UnityEngine;
 
-public enum el_tupe{UNIT, OBSTACLE, SHOOTER, MOVER}
-
 public class destroyer : MonoBehaviour {
 
     public el_tupe tupe;

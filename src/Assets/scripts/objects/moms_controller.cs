@@ -42,9 +42,3 @@ void NewParent()
        anim.Play("moution");
 }
 }
-public enum moution_type{
-line,sector,iks
-}
-public enum moution_dir{
-X,Y,Z
-}

@@ -3,6 +3,7 @@ using UnityEngine;
 public enum el_tupe{
 	body,
 	wheel,
+	spusk, UNIT, OBSTACLE, SHOOTER, MOVER,
 	liteweapon,
 	medweapon,
 	specweapon

@@ -1,0 +1,144 @@
+// The start: a console program that does the Unity player's part. It builds the game's two scenes from the
+// game's own classes (Scenes.cs), runs frames, and feeds input from commands, one a line.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Player
+{
+	static readonly CultureInfo inv = CultureInfo.InvariantCulture;
+
+	public static int Main(string[] args)
+	{
+		string data = "data", lang = "English", file = null;
+		for (int i = 0; i < args.Length; i++)
+		{
+			if (args[i] == "--data") data = args[++i];
+			else if (args[i] == "--lang") lang = args[++i];
+			else file = args[i];
+		}
+		Start(data, lang);
+		TextReader input = file == null ? Console.In : new StreamReader(file);
+		string line;
+		while (!Engine.quit && (line = input.ReadLine()) != null) Run(line);
+		return 0;
+	}
+
+	// sets the engine going on scene 0 with the given data folder and language
+	public static void Start(string data, string lang)
+	{
+		Application.persistentDataPath = Path.GetFullPath(data);
+		Directory.CreateDirectory(Application.persistentDataPath);
+		Application.systemLanguage = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), lang);
+		Engine.build_scene = Scenes.Build;
+		Engine.pending_scene = 0;
+		Engine.EndOfFrame();
+	}
+
+	public static void Frame()
+	{
+		Input.BeginFrame();
+		Engine.Frame();
+	}
+
+	// one command, then its frames
+	public static void Run(string line)
+	{
+		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0 || w[0].StartsWith("#")) return;
+		switch (w[0])
+		{
+			case "wait":
+				int frames = (int)Math.Round(float.Parse(w[1], inv) * 60);
+				for (int i = 0; i < frames && !Engine.quit; i++) Frame();
+				return;
+			case "send":
+				GameObject target = At(w[1]);
+				if (target == null) Console.WriteLine("no active object at " + w[1]);
+				else target.SendMessage(w[2], w.Length > 3 ? Arg(target, w[2], string.Join(" ", w.Skip(3))) : null, SendMessageOptions.RequireReceiver);
+				break;
+			case "tap":
+				Input.pending_tap = new Vector2(float.Parse(w[1], inv), float.Parse(w[2], inv));
+				break;
+			case "tapon":
+				GameObject o = At(w[1]);
+				if (o == null) Console.WriteLine("no active object at " + w[1]);
+				else { Vector3 p = ScreenPoint(o); Input.pending_tap = new Vector2(p.x, p.y); }
+				break;
+			case "press": Input.pending_press.Add(Input.KeyOf(w[1])); break;
+			case "release": Input.pending_release.Add(Input.KeyOf(w[1])); break;
+			case "dump": Dump(w.Length > 1 ? w[1] : null); return;
+			case "editor": Application.isEditor = true; return;
+			case "quit": Engine.quit = true; return;
+			default: Console.WriteLine("unknown command " + w[0]); return;
+		}
+		Frame();
+		if (w[0] == "tap" || w[0] == "tapon") Frame();
+	}
+
+	// the active object at root/child/child
+	public static GameObject At(string path)
+	{
+		string[] parts = path.Split(new[] { '/' }, 2);
+		foreach (GameObject g in Engine.objects.ToArray())
+		{
+			if (g.transform.parent != null || g.name != parts[0] || !g.activeInHierarchy) continue;
+			if (parts.Length == 1) return g;
+			Transform t = g.transform.Find(parts[1]);
+			if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+		}
+		return null;
+	}
+
+	static object Arg(GameObject target, string method, string text)
+	{
+		foreach (Component c in target.GetComponents<Component>())
+			foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (m.Name != method || m.GetParameters().Length != 1) continue;
+				Type t = m.GetParameters()[0].ParameterType;
+				if (t == typeof(GameObject)) return At(text);
+				if (t == typeof(Vector2)) { string[] v = text.Split(','); return new Vector2(float.Parse(v[0], inv), float.Parse(v[1], inv)); }
+				return Convert.ChangeType(text, t, inv);
+			}
+		return text;
+	}
+
+	static Vector3 ScreenPoint(GameObject o)
+	{
+		if (o.transform is RectTransform) return o.transform.position;
+		Collider col = o.GetComponent<Collider>();
+		Vector3 world = col != null ? col.bounds.center : o.transform.position;
+		return Camera.main.WorldToScreenPoint(world);
+	}
+
+	static string V(Vector3 v) { return string.Format(inv, "({0:0.##}, {1:0.##}, {2:0.##})", v.x, v.y, v.z); }
+
+	// prints what is on screen: the active objects under path (all when none)
+	public static void Dump(string path)
+	{
+		IEnumerable<GameObject> roots = path == null
+			? Engine.objects.Where(g => g.transform.parent == null && g.activeInHierarchy).ToList()
+			: new[] { At(path) }.Where(g => g != null).ToList();
+		foreach (GameObject r in roots)
+			foreach (Transform t in r.GetComponentsInChildren<Transform>())
+			{
+				GameObject g = t.gameObject;
+				string full = g.name;
+				for (Transform p = t.parent; p != null; p = p.parent) full = p.name + "/" + full;
+				string line = full + (g.tag != "Untagged" ? " [" + g.tag + "]" : "") + " {" +
+					string.Join(",", g.GetComponents<Component>().Where(c => !(c is Transform) || c is RectTransform).Select(c => c.GetType().Name)) + "} " + V(t.position);
+				if (!(t is RectTransform) && Camera.main != null) line += " screen " + V(Camera.main.WorldToScreenPoint(t.position));
+				Text text = g.GetComponent<Text>();
+				if (text != null) line += " text \"" + text.text + "\"";
+				InputField field = g.GetComponent<InputField>();
+				if (field != null) line += " input \"" + field.text + "\"";
+				Console.WriteLine(line);
+			}
+	}
+}
