@@ -481,6 +481,7 @@ namespace UnityEngine
 		public static void LoadLevel(int i) { Engine.pending_scene = i; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		public static void Quit() { Engine.quit = true; }
+		public static void CaptureScreenshot(string file, int size) { CaptureScreenshot(file); }
 		public static void CaptureScreenshot(string file)
 		{
 			var tex = new Texture2D(Screen.width, Screen.height);
