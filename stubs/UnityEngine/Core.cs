@@ -485,6 +485,7 @@ namespace UnityEngine
 		public static void CaptureScreenshot(string file)
 		{
 			var tex = new Texture2D(Screen.width, Screen.height);
+			tex.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
 			System.IO.File.WriteAllBytes(System.IO.Path.Combine(persistentDataPath, file), tex.EncodeToPNG());
 			Debug.Log("Screenshot " + file);
 		}
@@ -681,6 +682,8 @@ namespace UnityEngine
 			Input.mouse_held = Input.mouse_down = Input.mouse_up = false;
 			Application.isEditor = false;
 			PlayerPrefs.Reload();
+			AndroidInAppPurchaseManager.Reset();
+			Advertisements.Advertisement.ready = false;
 		}
 
 		internal static IEnumerable<T> Active<T>() where T : class
@@ -754,7 +757,7 @@ namespace UnityEngine
 		{
 			bool got = false;
 			foreach (Component c in g.components.ToArray())
-				if (!c.destroyed && !(c is Transform) && c.go == g) got |= Call(c, name, value);
+				if (!c.destroyed && c is MonoBehaviour && c.go == g) got |= Call(c, name, value);
 			return got;
 		}
 
