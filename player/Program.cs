@@ -70,6 +70,16 @@ public static class Player
 				if (o == null) Console.WriteLine("no active object at " + w[1]);
 				else { Vector3 p = ScreenPoint(o); Input.pending_tap = new Vector2(p.x, p.y); }
 				break;
+			case "touch":
+				Input.pending_fingers = Enumerable.Range(0, (w.Length - 1) / 2).Select(i => new Vector2(float.Parse(w[1 + 2 * i], inv), float.Parse(w[2 + 2 * i], inv))).ToArray();
+				break;
+			case "lift": Input.pending_lift = true; break;
+			case "scroll": Input.pending_scroll = float.Parse(w[1], inv); break;
+			case "type":
+				InputField field = At(w[1])?.GetComponent<InputField>();
+				if (field == null) Console.WriteLine("no input field at " + w[1]);
+				else field.text = string.Join(" ", w.Skip(2));
+				break;
 			case "press": Input.pending_press.Add(Input.KeyOf(w[1])); break;
 			case "release": Input.pending_release.Add(Input.KeyOf(w[1])); break;
 			case "dump": Dump(w.Length > 1 ? w[1] : null); return;

@@ -12,9 +12,14 @@ public class Game : IDisposable
 	readonly StringWriter output = new StringWriter();
 	readonly TextWriter console = Console.Out;
 
+	static Game()
+	{
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => { foreach (string d in Directory.GetDirectories(Path.GetTempPath(), "gk_test_" + Environment.ProcessId + "_*")) Directory.Delete(d, true); };
+	}
+
 	public Game(string lang = "English", string data_dir = null)
 	{
-		data = data_dir ?? Path.Combine(Path.GetTempPath(), "gk_test_" + Guid.NewGuid().ToString("N"));
+		data = data_dir ?? Path.Combine(Path.GetTempPath(), "gk_test_" + Environment.ProcessId + "_" + Guid.NewGuid().ToString("N"));
 		Engine.Reset();
 		Console.SetOut(output);
 		Player.Start(data, lang);

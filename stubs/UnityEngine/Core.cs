@@ -593,9 +593,12 @@ namespace UnityEngine
 	{
 		internal static HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		internal static List<KeyCode> pending_press = new List<KeyCode>(), pending_release = new List<KeyCode>();
-		internal static List<Touch> touch_list = new List<Touch>();
+		internal static List<Touch> touch_list = new List<Touch>(), taps = new List<Touch>(), held_touches = new List<Touch>();
 		internal static Vector2? pending_tap;
-		internal static bool mouse_held, mouse_down, mouse_up;
+		internal static Vector2[] pending_fingers;
+		internal static bool pending_lift;
+		internal static float pending_scroll;
+		internal static bool mouse_held, mouse_down, mouse_up, right_held;
 		static Vector2 last_mouse;
 		public static Vector3 mousePosition;
 		public static Vector2 mouseScrollDelta;
@@ -615,27 +618,49 @@ namespace UnityEngine
 			throw new ArgumentException("Input Key named: " + name + " is unknown");
 		}
 
-		// the player's part: called once at the start of each frame
+		// the player's part, once at the start of each frame: a tap begins and ends the next frame; held fingers
+		// (touch/lift) move until lifted. In the editor there are no touches: a tap is the left mouse button and held
+		// fingers the right one. On the phone the first finger is also the left mouse button, as Unity simulates it.
 		internal static void BeginFrame()
 		{
 			down.Clear(); up.Clear();
 			foreach (KeyCode k in pending_press) if (held.Add(k)) down.Add(k);
 			foreach (KeyCode k in pending_release) if (held.Remove(k)) up.Add(k);
 			pending_press.Clear(); pending_release.Clear();
-			mouse_down = false; mouse_up = false;
-			var next = new List<Touch>();
-			foreach (Touch t in touch_list)
-				if (t.phase == TouchPhase.Began) { var e = t; e.phase = TouchPhase.Ended; e.deltaPosition = Vector2.zero; next.Add(e); mouse_up = true; mouse_held = false; }
-			touch_list = next;
+			last_mouse = mousePosition;
+			mouseScrollDelta = new Vector2(0, pending_scroll);
+			pending_scroll = 0;
+			taps = taps.Where(t => t.phase == TouchPhase.Began).Select(t => { t.phase = TouchPhase.Ended; return t; }).ToList();
 			if (pending_tap.HasValue)
 			{
-				Vector2 p = pending_tap.Value;
-				touch_list.Add(new Touch { fingerId = 0, position = p, phase = TouchPhase.Began, tapCount = 1 });
-				mouse_down = true; mouse_held = true; mouse_up = false;
-				mousePosition = new Vector3(p.x, p.y, 0);
+				taps.Add(new Touch { fingerId = 0, position = pending_tap.Value, phase = TouchPhase.Began, tapCount = 1 });
 				pending_tap = null;
 			}
-			last_mouse = mousePosition;
+			var next = new List<Touch>();
+			if (pending_fingers != null)
+				for (int i = 0; i < pending_fingers.Length; i++)
+				{
+					Vector2 p = pending_fingers[i];
+					int old = held_touches.FindIndex(t => t.fingerId == i + 1 && t.phase != TouchPhase.Ended);
+					if (old < 0) next.Add(new Touch { fingerId = i + 1, position = p, phase = TouchPhase.Began });
+					else next.Add(new Touch { fingerId = i + 1, position = p, deltaPosition = p - held_touches[old].position, phase = p == held_touches[old].position ? TouchPhase.Stationary : TouchPhase.Moved });
+				}
+			else
+				foreach (Touch t in held_touches)
+					if (t.phase != TouchPhase.Ended)
+						next.Add(new Touch { fingerId = t.fingerId, position = t.position, phase = pending_lift ? TouchPhase.Ended : TouchPhase.Stationary });
+			held_touches = next;
+			pending_fingers = null;
+			pending_lift = false;
+			touch_list = Application.isEditor ? new List<Touch>() : taps.Concat(held_touches).ToList();
+			var fingers = taps.Concat(held_touches).ToList();
+			bool is_down = fingers.Any(t => t.phase != TouchPhase.Ended);
+			right_held = Application.isEditor && held_touches.Any(t => t.phase != TouchPhase.Ended);
+			bool left = Application.isEditor ? taps.Any(t => t.phase != TouchPhase.Ended) : is_down;
+			mouse_down = left && !mouse_held;
+			mouse_up = !left && mouse_held;
+			mouse_held = left;
+			if (fingers.Count > 0) mousePosition = new Vector3(fingers[fingers.Count - 1].position.x, fingers[fingers.Count - 1].position.y, 0);
 		}
 
 		public static bool GetKey(string name) { return held.Contains(KeyOf(name)); }
@@ -644,7 +669,7 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode k) { return held.Contains(k); }
 		public static bool GetKeyDown(KeyCode k) { return down.Contains(k); }
 		public static bool GetKeyUp(KeyCode k) { return up.Contains(k); }
-		public static bool GetMouseButton(int b) { return b == 0 && mouse_held; }
+		public static bool GetMouseButton(int b) { return b == 0 ? mouse_held : b == 1 && right_held; }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && mouse_down; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && mouse_up; }
 		public static float GetAxis(string axis)
@@ -678,7 +703,7 @@ namespace UnityEngine
 			objects.Clear(); to_destroy.Clear(); routines.Clear(); later.Clear();
 			loading = false; pending_scene = -1; quit = false; fixed_acc = 0;
 			Time.time = Time.fixedTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = 0; Time.frameCount = 0; Time.timeScale = 1;
-			Input.held.Clear(); Input.pending_press.Clear(); Input.pending_release.Clear(); Input.touch_list.Clear(); Input.pending_tap = null;
+			Input.held.Clear(); Input.pending_press.Clear(); Input.pending_release.Clear(); Input.taps.Clear(); Input.held_touches.Clear(); Input.touch_list.Clear(); Input.pending_tap = null; Input.pending_fingers = null;
 			Input.mouse_held = Input.mouse_down = Input.mouse_up = false;
 			Application.isEditor = false;
 			PlayerPrefs.Reload();
@@ -830,9 +855,9 @@ namespace UnityEngine
 			var made = new List<GameObject>();
 			GameObject root = CopyTree(src, null, map, made);
 			root.name = src.name + "(Clone)";
-			if (position.HasValue) root.tr.localPosition = position.Value; else root.tr.localPosition = src.tr.position;
-			if (rotation.HasValue) root.tr.localRotation = rotation.Value; else root.tr.localRotation = src.tr.rotation;
 			foreach (var kv in map) if (kv.Value is Component c) Remap(c, kv.Key, map);
+			root.tr.localPosition = position ?? src.tr.position;
+			root.tr.localRotation = rotation ?? src.tr.rotation;
 			foreach (GameObject g in made) { g.awoken = !loading; objects.Add(g); }
 			foreach (var kv in map) if (kv.Value is ICloneFixup f) f.AfterClone();
 			if (!loading)

@@ -574,19 +574,19 @@ public class constructor : MonoBehaviour {
 
 	private void GetOffer() {
 		objs [1].GetComponent<menu_image> ().bayed = true;
-		all_buttons [1].transform.GetChild (1).transform.Find ("lock").gameObject.SetActive (false);
+		all_buttons [1].transform.Find ("lock").gameObject.SetActive (false);
 		PlayerPrefs.SetInt (objs [1].name, 1);
 
 		objs [3].GetComponent<menu_image> ().bayed = true;
-		all_buttons [3].transform.GetChild (3).transform.Find ("lock").gameObject.SetActive (false);
+		all_buttons [3].transform.Find ("lock").gameObject.SetActive (false);
 		PlayerPrefs.SetInt (objs [3].name, 1);
 
 		objs [5].GetComponent<menu_image> ().bayed = true;
-		all_buttons [5].transform.GetChild (5).transform.Find ("lock").gameObject.SetActive (false);
+		all_buttons [5].transform.Find ("lock").gameObject.SetActive (false);
 		PlayerPrefs.SetInt (objs [5].name, 1);
 
 		objs [9].GetComponent<menu_image> ().bayed = true;
-		all_buttons [9].transform.GetChild (9).transform.Find ("lock").gameObject.SetActive (false);
+		all_buttons [9].transform.Find ("lock").gameObject.SetActive (false);
 		PlayerPrefs.SetInt (objs [9].name, 1);
 
 		PlayerPrefs.SetInt ("Offer", 100);
@@ -2513,7 +2513,7 @@ public class constructor : MonoBehaviour {
 		data.obj_rot_z = obj_rot_z;
 		data.block_id = blocks_ids;
 		data.chaild_of = chaild_of;
-		custom_button[] btns = game_gui.GetComponentsInChildren<custom_button>();
+		custom_button[] btns = game_gui.GetComponentsInChildren<custom_button>(true);
 		if (btns.Length > 0) {
 			data.custom_buttons_count = btns.Length;
 			data.buttons = new CustomButton[data.custom_buttons_count];
