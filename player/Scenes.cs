@@ -41,9 +41,13 @@ public static class Scenes
 			j.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.3f, 0.02f);
 		}
 
-		// the ground, and the water below it
-		GameObject ground = B.Box("ground", null, Vector3.zero, new Vector3(400f, 1f, 400f));
-		ground.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
+		// the ground, with a pool beside the root's left that reaches down into the water below it
+		foreach (float[] r in new[] { new[] { -200f, 200f, 2f, 200f }, new[] { -200f, 200f, -200f, -2f }, new[] { -200f, -3.2f, -2f, 2f }, new[] { -1.65f, 200f, -2f, 2f } })
+		{
+			GameObject part = B.Box("ground", null, new Vector3((r[0] + r[1]) / 2f, 0f, (r[2] + r[3]) / 2f), new Vector3(r[1] - r[0], 1f, r[3] - r[2]));
+			part.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
+		}
+		B.Box("pool", null, new Vector3(-2.425f, -4f, 0f), new Vector3(1.55f, 1f, 4f)).GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
 		GameObject water = B.Obj("water", null, "water");
 		water.transform.position = new Vector3(0f, -1f, 0f);
 		BoxCollider w = water.AddComponent<BoxCollider>();

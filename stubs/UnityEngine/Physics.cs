@@ -462,7 +462,7 @@ namespace UnityEngine
 			bool got = false;
 			foreach (Collider c in Engine.Active<Collider>())
 			{
-				if (!c.GetShape(out ColliderShape s) || !s.Ray(origin, d, radius, out float t, out Vector3 n) || t > best) continue;
+				if (!c.GetShape(out ColliderShape s) || !s.Ray(origin, d, Math.Max(0f, radius - 1e-3f), out float t, out Vector3 n) || t > best) continue;
 				best = t; got = true;
 				hitInfo = new RaycastHit { collider = c, distance = t, normal = n, point = origin + d * t - n * radius };
 			}
@@ -637,7 +637,9 @@ namespace UnityEngine
 			if (!g.a || !g.b) return;
 			GameObject ga = g.ra != null ? g.ra.gameObject : g.a.gameObject, gb = g.rb != null ? g.rb.gameObject : g.b.gameObject;
 			ga.SendMessage(method, to_a, SendMessageOptions.DontRequireReceiver);
+			foreach (GameObject o in ca.Select(c => c.thisCollider.gameObject).Distinct()) if (o != ga && o) o.SendMessage(method, to_a, SendMessageOptions.DontRequireReceiver);
 			if (gb) gb.SendMessage(method, to_b, SendMessageOptions.DontRequireReceiver);
+			foreach (GameObject o in cb.Select(c => c.thisCollider.gameObject).Distinct()) if (o != gb && o) o.SendMessage(method, to_b, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

@@ -21,7 +21,7 @@ public class cannon_enemy : MonoBehaviour {
     public bool medium = true;
     public bool litle;
     public bool big;
-    private Transform[] guns;
+    public Transform[] guns;
 
     void Awake()
     {
