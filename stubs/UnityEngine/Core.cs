@@ -9,7 +9,6 @@ using System.Reflection;
 namespace UnityEngine
 {
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum Space { World, Self }
 
 	internal interface IFrameUpdate { void FrameUpdate(); }
 	internal interface ICloneFixup { void AfterClone(); }
@@ -132,11 +131,6 @@ namespace UnityEngine
 			foreach (Component c in components) if (t.IsInstanceOfType(c) && !c.destroyed) return c;
 			return null;
 		}
-		public Component GetComponent(string type_name)
-		{
-			foreach (Component c in components) if (c.GetType().Name == type_name && !c.destroyed) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
 		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
 		public T GetComponentInChildren<T>(bool include_inactive) { return GetComponentsInChildren<T>(include_inactive).FirstOrDefault(); }
@@ -144,7 +138,7 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool include_inactive)
 		{
 			var list = new List<T>();
-			Collect(this, include_inactive, list);
+			if (include_inactive || activeInHierarchy) Collect(this, include_inactive, list);
 			return list.ToArray();
 		}
 		static void Collect<T>(GameObject g, bool include_inactive, List<T> list)
@@ -152,11 +146,6 @@ namespace UnityEngine
 			if (!include_inactive && !g.active_self) return;
 			foreach (Component c in g.components) if (c is T t && !c.destroyed) list.Add(t);
 			foreach (Transform ch in g.tr.children) Collect(ch.go, include_inactive, list);
-		}
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = tr; t != null; t = t.parent_tr) { var c = t.go.GetComponent(typeof(T)); if (c != null) return (T)(object)c; }
-			return default(T);
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -196,10 +185,6 @@ namespace UnityEngine
 			if (!got && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("BroadcastMessage " + method + " has no receiver!");
 		}
-		public void SendMessageUpwards(string method, object value, SendMessageOptions options)
-		{
-			for (Transform t = tr; t != null; t = t.parent_tr) if (t.go.activeInHierarchy) Engine.Deliver(t.go, method, value, false);
-		}
 
 		public static GameObject Find(string path)
 		{
@@ -217,7 +202,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static GameObject FindGameObjectWithTag(string t) { return FindGameObjectsWithTag(t).FirstOrDefault(); }
-		public static GameObject FindWithTag(string t) { return FindGameObjectWithTag(t); }
 		public static GameObject[] FindGameObjectsWithTag(string t)
 		{
 			return Engine.objects.Where(g => g.tag == t && g.activeInHierarchy).ToArray();
@@ -234,12 +218,10 @@ namespace UnityEngine
 		public bool CompareTag(string t) { return go.tag == t; }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
 		public Component GetComponent(Type t) { return go.GetComponent(t); }
-		public Component GetComponent(string t) { return go.GetComponent(t); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool include_inactive) { return go.GetComponentsInChildren<T>(include_inactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 		public void SendMessage(string m) { go.SendMessage(m); }
 		public void SendMessage(string m, object v) { go.SendMessage(m, v); }
 		public void SendMessage(string m, SendMessageOptions o) { go.SendMessage(m, o); }
@@ -265,7 +247,6 @@ namespace UnityEngine
 					Engine.Call(this, value ? "OnEnable" : "OnDisable", null);
 			}
 		}
-		public bool isActiveAndEnabled { get { return own_enabled && go.activeInHierarchy; } }
 		internal override bool is_enabled { get { return own_enabled; } }
 	}
 
@@ -282,7 +263,6 @@ namespace UnityEngine
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float s) { seconds = s; } }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public class MonoBehaviour : Behaviour
 	{
@@ -300,10 +280,6 @@ namespace UnityEngine
 			object r = Engine.Invoke(this, m, value);
 			return r is IEnumerator e ? Engine.StartRoutine(this, e, method) : null;
 		}
-		public void StopCoroutine(string method) { foreach (var c in Engine.routines) if (c.owner == this && c.method == method) c.done = true; }
-		public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-		public void StopCoroutine(IEnumerator e) { foreach (var c in Engine.routines) if (c.owner == this && c.stack.Contains(e)) c.done = true; }
-		public void StopAllCoroutines() { foreach (var c in Engine.routines) if (c.owner == this) c.done = true; }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -359,49 +335,25 @@ namespace UnityEngine
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
 		public Matrix4x4 localToWorldMatrix
 		{
 			get { var m = Matrix4x4.TRS(local_position, local_rotation, local_scale); return parent_tr == null ? m : parent_tr.localToWorldMatrix * m; }
 		}
 		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
-		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-		public void Rotate(Vector3 euler, Space space)
-		{
-			Quaternion q = Quaternion.Euler(euler);
-			if (space == Space.Self) local_rotation = local_rotation * q;
-			else rotation = q * rotation;
-		}
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-		public void Rotate(float x, float y, float z, Space space) { Rotate(new Vector3(x, y, z), space); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space space)
-		{
-			if (space == Space.Self) local_rotation = local_rotation * Quaternion.AngleAxis(angle, axis);
-			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
+		public void Rotate(Vector3 euler) { local_rotation = local_rotation * Quaternion.Euler(euler); }
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-		public void LookAt(Vector3 point) { LookAt(point, Vector3.up); }
-		public void LookAt(Vector3 point, Vector3 up) { Vector3 d = point - position; if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, up); }
-		public void Translate(Vector3 v) { Translate(v, Space.Self); }
-		public void Translate(Vector3 v, Space space) { position += space == Space.Self ? TransformDirection(v) : v; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
 
 		public Transform parent { get { return parent_tr; } set { SetParent(value, true); } }
 		public Transform root { get { Transform t = this; while (t.parent_tr != null) t = t.parent_tr; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int i) { return children[i]; }
-		public int GetSiblingIndex() { return parent_tr == null ? 0 : parent_tr.children.IndexOf(this); }
-		public void SetAsLastSibling() { if (parent_tr != null) { parent_tr.children.Remove(this); parent_tr.children.Add(this); } }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parent_tr) if (t == p) return true; return false; }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool world_position_stays)
@@ -420,7 +372,6 @@ namespace UnityEngine
 			}
 			Engine.ActivationChanged(go, before);
 		}
-		public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 
 		public Transform Find(string path)
 		{
@@ -435,39 +386,31 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string path) { return Find(path); }
 	}
 
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 anchoredPosition
 		{
 			get { return new Vector2(localPosition.x, localPosition.y); }
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
-		public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
 	}
 
 	public static class Debug
 	{
 		public static void Log(object m) { Console.WriteLine(m == null ? "Null" : m.ToString()); }
-		public static void LogWarning(object m) { Log(m); }
 		public static void LogError(object m) { Log("Error: " + m); }
-		public static void LogException(Exception e) { Log(e.GetType().FullName + ": " + e.Message + "\n" + e.StackTrace); }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color c) { }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
 	}
 
 	public static class Time
 	{
-		public static float time, deltaTime, unscaledDeltaTime = 1f / 60f, realtimeSinceStartup, timeSinceLevelLoad;
+		public static float time, deltaTime, unscaledDeltaTime = 1f / 60f;
 		public static float timeScale = 1f, fixedDeltaTime = 0.02f;
 		public static int frameCount;
-		public static float fixedTime;
 	}
 
 	public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English, Russian, Unknown }
@@ -555,7 +498,6 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return all.ContainsKey(key); }
 		public static void DeleteKey(string key) { all.Remove(key); Save(); }
 		public static void DeleteAll() { all.Clear(); Save(); }
-		public static void Save_() { Save(); }
 	}
 
 	public class TextAsset : Object
@@ -702,7 +644,7 @@ namespace UnityEngine
 		{
 			objects.Clear(); to_destroy.Clear(); routines.Clear(); later.Clear();
 			loading = false; pending_scene = -1; quit = false; fixed_acc = 0;
-			Time.time = Time.fixedTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = 0; Time.frameCount = 0; Time.timeScale = 1;
+			Time.time = 0; Time.frameCount = 0; Time.timeScale = 1;
 			Input.held.Clear(); Input.pending_press.Clear(); Input.pending_release.Clear(); Input.taps.Clear(); Input.held_touches.Clear(); Input.touch_list.Clear(); Input.pending_tap = null; Input.pending_fingers = null;
 			Input.mouse_held = Input.mouse_down = Input.mouse_up = false;
 			Application.isEditor = false;
@@ -1017,8 +959,6 @@ namespace UnityEngine
 			Time.frameCount++;
 			Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
 			Time.time += Time.deltaTime;
-			Time.timeSinceLevelLoad += Time.deltaTime;
-			Time.realtimeSinceStartup += Time.unscaledDeltaTime;
 			foreach (Action a in later.ToArray()) { later.Remove(a); try { a(); } catch (Exception e) { Report(e); } }
 			ForEachBehaviour(mb => { if (!mb.started) { mb.started = true; Call(mb, "Start", null); } });
 			fixed_acc += Time.deltaTime;
@@ -1026,7 +966,6 @@ namespace UnityEngine
 			while (Time.fixedDeltaTime > 0 && fixed_acc >= Time.fixedDeltaTime)
 			{
 				fixed_acc -= Time.fixedDeltaTime;
-				Time.fixedTime += Time.fixedDeltaTime;
 				Time.deltaTime = Time.fixedDeltaTime;
 				ForEachBehaviour(mb => { if (mb.started) Call(mb, "FixedUpdate", null); });
 				try { Physics.EngineStep(); } catch (Exception e) { Report(e); }
@@ -1051,7 +990,6 @@ namespace UnityEngine
 				pending_scene = -1;
 				foreach (GameObject g in objects.ToArray()) if (g.tr.parent_tr == null && !g.kept) DestroyNow(g);
 				Time.timeScale = 1f;
-				Time.timeSinceLevelLoad = 0f;
 				Application.loadedLevel = scene;
 				loading = true;
 				build_scene(scene);
@@ -1062,7 +1000,5 @@ namespace UnityEngine
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
 }

@@ -8,13 +8,7 @@ namespace UnityEngine
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 	public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
 	[Flags]
-	public enum RigidbodyConstraints
-	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
-	}
 	public enum ConfigurableJointMotion { Locked, Limited, Free }
-	public enum RotationDriveMode { XYAndZ, Slerp }
 
 	// a collider's shape in world space: an oriented box (c, axes, half extents e) or a sphere (c, r)
 	internal struct ColliderShape
@@ -169,7 +163,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		Mesh own_mesh;
-		public bool convex { get; set; }
 		public Mesh sharedMesh
 		{
 			get
@@ -208,8 +201,6 @@ namespace UnityEngine
 		public bool useGravity { get; set; } = true;
 		public float maxAngularVelocity { get; set; } = 7f;
 		public RigidbodyInterpolation interpolation { get; set; }
-		public RigidbodyConstraints constraints { get; set; }
-		public bool detectCollisions { get; set; } = true;
 
 		internal IEnumerable<Collider> Colliders()
 		{
@@ -238,7 +229,6 @@ namespace UnityEngine
 		}
 
 		public void WakeUp() { sleeping = false; }
-		public void Sleep() { sleeping = true; own_velocity = Vector3.zero; own_angular = Vector3.zero; }
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
@@ -252,8 +242,6 @@ namespace UnityEngine
 				default: dv += force; break;
 			}
 		}
-		public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force), ForceMode.Force); }
-		public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.TransformDirection(force), mode); }
 		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
@@ -293,13 +281,6 @@ namespace UnityEngine
 			acc = dv = ang_acc = ang_dv = Vector3.zero;
 			v *= Math.Max(0f, 1f - drag * dt);
 			w *= Math.Max(0f, 1f - angularDrag * dt);
-			var f = constraints;
-			if ((f & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
-			if ((f & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
-			if ((f & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
-			if ((f & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0;
-			if ((f & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0;
-			if ((f & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0;
 			if (w.magnitude > maxAngularVelocity) w = w.normalized * maxAngularVelocity;
 			own_velocity = v; own_angular = w;
 			Transform t = transform;
@@ -321,7 +302,6 @@ namespace UnityEngine
 		public Vector3 anchor { get; set; }
 		public Vector3 connectedAnchor { get; set; }
 		public float breakForce { get; set; } = float.PositiveInfinity;
-		public float breakTorque { get; set; } = float.PositiveInfinity;
 		public bool enableCollision { get; set; }
 	}
 
@@ -350,13 +330,10 @@ namespace UnityEngine
 		public ConfigurableJointMotion angularXMotion { get; set; } = ConfigurableJointMotion.Free;
 		public ConfigurableJointMotion angularYMotion { get; set; } = ConfigurableJointMotion.Free;
 		public ConfigurableJointMotion angularZMotion { get; set; } = ConfigurableJointMotion.Free;
-		public Vector3 secondaryAxis { get; set; } = Vector3.up;
-		public bool configuredInWorldSpace { get; set; }
 		public Vector3 targetPosition { get; set; }
 		public Vector3 targetVelocity { get; set; }
 		public Quaternion targetRotation { get; set; } = Quaternion.identity;
 		public Vector3 targetAngularVelocity { get; set; }
-		public RotationDriveMode rotationDriveMode { get; set; }
 		public JointDrive xDrive { get; set; }
 		public JointDrive yDrive { get; set; }
 		public JointDrive zDrive { get; set; }
@@ -521,7 +498,7 @@ namespace UnityEngine
 			var contacts = new Dictionary<(Collider, Collider), ContactPoint>();
 			foreach (Rigidbody b in moved)
 			{
-				if (!b.detectCollisions || !owned.ContainsKey(b)) continue;
+				if (!owned.ContainsKey(b)) continue;
 				var own = new List<Item>();
 				foreach (Collider c in owned[b]) if (!c.isTrigger && c.GetShape(out ColliderShape s)) own.Add(new Item { col = c, s = s });
 				if (own.Count == 0) continue;
@@ -560,7 +537,7 @@ namespace UnityEngine
 			// overlapping pairs
 			var items = new List<Item>();
 			foreach (Collider c in cols)
-				if (c.GetShape(out ColliderShape s) && (rbs[c] is null || rbs[c].detectCollisions))
+				if (c.GetShape(out ColliderShape s))
 				{
 					Bounds bb = s.Aabb();
 					items.Add(new Item { col = c, s = s, b = bb, rb = rbs[c], x0 = bb.min.x, x1 = bb.max.x });
