@@ -757,6 +757,17 @@ public static class World
 			hi.spr_en = B.Blank();
 			hi.spr_ru = B.Blank();
 		}
+		// the custom button's help texts, which flash when the player goes on without placing the button or picking its parts
+		string[][] button_helps = { new[] { "create_button", "Tap where the button goes, then Ready.", "Нажмите, где будет кнопка, затем Готово." },
+			new[] { "create_button_select_obj", "Tap the parts the button runs, then Ready.", "Нажмите на детали, которыми управляет кнопка, затем Готово." } };
+		foreach (string[] h in button_helps)
+		{
+			Text t = B.Label("text", gui.Find(h[0]));
+			help_localise hl = t.gameObject.AddComponent<help_localise>();
+			hl.txt_en = h[1];
+			hl.txt_ru = h[2];
+			t.gameObject.AddComponent<text_effect>();
+		}
 		B.Label("text", gui.Find("offer"), "Special offer!__Four blocks at once").gameObject.AddComponent<new_liner>();
 		// the offer checks the network time
 		gui.Find("offer").gameObject.AddComponent<time>();

@@ -256,7 +256,12 @@ public class StartJobsTests
 		NewBuild(g, "cb");
 		conf_joint_rull part = AddPart(g, false);
 		Transform owheel = part.transform.Find("owheel");
-		g.Run(Cam + "Controlsq", Cam + "CreateButton", "tap 100 100", Cam + "CreateButtonReady", Tap(owheel), Cam + "SelectObjsReady");
+		// Ready before the button is placed, or before a part is picked, flashes the step's help
+		g.Run(Cam + "Controlsq", Cam + "CreateButton", Cam + "CreateButtonReady", "wait 0.1");
+		Assert.True(g.Get<Text>("GUI/create_button/text").color.b < 0.9f);
+		g.Run("tap 100 100", Cam + "CreateButtonReady", Cam + "SelectObjsReady", "wait 0.1");
+		Assert.True(g.Get<Text>("GUI/create_button_select_obj/text").color.b < 0.9f);
+		g.Run(Tap(owheel), Cam + "SelectObjsReady");
 		string flip = g.Run(Tap(owheel));
 		Assert.Contains("Direct changet to", flip);
 		g.Run(Cam + "ChangeObjRotReady", Cam + "SelectIcoReady 2", Cam + "PlayButton false", "wait 1");
@@ -381,6 +386,43 @@ public class StartJobsTests
 		Assert.NotNull(Object.FindObjectOfType<click>());
 		Assert.Equal(new Vector3(300, 200, 0), Object.FindObjectOfType<mouse_canger>().pointer.transform.position);
 		Assert.StartsWith("FPS: 60", Object.FindObjectOfType<fps_counter>().GetComponent<Text>().text);
+		g.Clean();
+	}
+
+	[Fact]
+	public void Camera_turns_by_drag_zooms_by_pinch_and_wheel_and_fogs_under_water()
+	{
+		using var g = new Game();
+		g.Run("wait 1.5");
+		NewBuild(g, "o");
+		orbit_camera oc = g.Get<orbit_camera>("orbit_cam");
+		Color sky = RenderSettings.fogColor;
+		// one finger turns the camera, two fingers apart bring it nearer, together take it back
+		g.Run("touch 200 600");
+		Vector3 a = oc.angle;
+		g.Run("touch 240 640", "lift");
+		Assert.Equal(a.y + 10f, oc.angle.y, 3);
+		Assert.True(oc.angle.x > a.x);
+		g.Run("touch 100 600 300 600");
+		float z = oc.dist.z;
+		g.Run("touch 50 600 350 600", "touch 0 600 400 600");
+		Assert.Equal(z - 2f / 60f, oc.dist.z, 3);
+		g.Run("touch 50 600 350 600", "lift");
+		Assert.Equal(z - 1f / 60f, oc.dist.z, 3);
+		// dragged below the water's surface, the camera sees the underwater fog; back above, the sky's
+		under_water uw = g.Get<under_water>("orbit_cam/camera");
+		g.Run("touch 200 400", "touch 200 600");
+		Assert.True(uw.transform.position.y < g.At("water").transform.position.y);
+		Assert.Equal(uw.under_water_color, RenderSettings.fogColor);
+		Assert.Equal(uw.under_water_desteny, RenderSettings.fogDensity);
+		g.Run("touch 200 400", "lift");
+		Assert.Equal(sky, RenderSettings.fogColor);
+		// in the editor the right mouse button turns it and the wheel zooms
+		g.Run("editor", "touch 200 600");
+		a = oc.angle;
+		g.Run("touch 240 600", "lift", "scroll 1");
+		Assert.Equal(a.y + 2f, oc.angle.y, 3);
+		Assert.Equal(z - 1f / 60f - 1f, oc.dist.z, 3);
 		g.Clean();
 	}
 

@@ -14,10 +14,12 @@ public class WorldJobsTests
 	const string RootTop = "tap 640 408.81", RootFront = "tap 612.2 339.65", RootLeft = "tap 686.77 348.59";
 	const string BFront = "tap 534.85 283.03", CFront = "tap 423.09 201.22", CTop = "tap 471.14 305.96", CLeft = "tap 537.23 219.65";
 	const string DLeft = "tap 401.62 102.72", TUp = "tap 609.69 458.69", TRight = "tap 690.86 464.69";
+	// and of the blocks built on its left (L, then M on L's left, over the pool)
+	const string LLeft = "tap 803.79 320.03", MFront = "tap 863.86 272.38", MTop = "tap 887.93 358.47";
 	const string UFront = "tap 523.43 419.94", UTop = "tap 563.11 506.43", ULeft = "tap 623.59 428.55";
 	// block indices in constructor.objs
 	const int Body = 0, WheelBig = 1, MotorWheel = 2, Wheel = 3, Axis = 4, Rudder = 5, Spring = 6, Piston = 7, Motor = 8,
-		Wing = 10, Magnet = 12, Gun = 13, Rocket = 14, Flame = 15, Electro = 16, Knife = 17, Soft = 18, Ballast = 19, Hinge = 21;
+		WaterMotor = 9, Wing = 10, Float = 11, Magnet = 12, Gun = 13, Rocket = 14, Flame = 15, Electro = 16, Knife = 17, Soft = 18, Ballast = 19, Hinge = 21;
 
 	static Game New(params object[] blocks)
 	{
@@ -125,6 +127,32 @@ public class WorldJobsTests
 			Assert.True(piece.velocity.y > 1f);
 			g.Run(Cam + "TFire false", "wait 0.1");
 			Assert.False(flame.emit);
+			g.Clean();
+		}
+	}
+
+	[Fact]
+	public void FloatLiftsItsPieceInThePoolAndTheWaterMotorPushesIt()
+	{
+		// L - M over the pool: a float on M's top, a water motor on M's front moved down to hang in the water; when L
+		// breaks, M falls into the pool with the float and the motor's propeller, while the motor itself stays on the root
+		using (Game g = New(Body, RootLeft, Body, LLeft))
+		{
+			g.Run(Cam + "Changeobj " + WaterMotor, Cam + "TrueBayItem", Cam + "Changeobj " + WaterMotor, MFront, "wait 0.3", Cam + "OpenAccurateEditing",
+				Cam + "acc_y_minus true", "wait 0.9", Cam + "acc_y_minus false", Cam + "CloseAccurateEditing", "wait 0.3", Cam + "Create");
+			Put(g, Float, MTop);
+			Play(g);
+			g.Run("send root/body Damage 3", "wait 0.75");
+			Rigidbody piece = g.At("body").GetComponent<Rigidbody>();
+			Transform flt = g.At("body/float").transform, turbina = g.At("body/turbina").transform;
+			float water = g.At("water").transform.position.y, low = piece.transform.position.y;
+			Assert.True(flt.position.y < water && g.At("root/underwater_motor").transform.position.y < water);
+			g.Run("wait 0.9");
+			Assert.True(piece.transform.position.y > low + 0.2f);
+			Assert.True(System.Math.Abs(Vector3.Dot(piece.velocity, turbina.right)) < 0.2f);
+			g.Run(Cam + "TFire true", "wait 0.2");
+			Assert.True(g.At("body/turbina/part").GetComponent<ParticleEmitter>().emit);
+			Assert.True(Vector3.Dot(piece.velocity, turbina.right) > 1f);
 			g.Clean();
 		}
 	}
@@ -350,6 +378,24 @@ public class WorldJobsTests
 			Assert.Null(g.At("barrier"));
 			Assert.Equal(2, Made("dust"));
 			Assert.Contains(Engine.objects, o => o.name == "dust(Clone)" && o.transform.position == new Vector3(-5f, 2f, -5f));
+			g.Clean();
+		}
+	}
+
+	[Fact]
+	public void UnderwaterMineGoesOffUnderAFallingPiece()
+	{
+		using (Game g = New(Body, RootLeft, Body, LLeft))
+		{
+			Play(g);
+			Vector3 at = g.At("mine").transform.position;
+			g.Run("send root/body Damage 3");
+			for (int i = 0; i < 120 && g.At("mine") != null; i++) g.Run("wait 0.0167");
+			Assert.Null(g.At("mine"));
+			Assert.Equal(at, g.At("splash(Clone)").transform.position);
+			Assert.True(g.Get<AudioSource>("bomb_sound(Clone)").isPlaying);
+			// the piece that landed on it took its 20 damage
+			Assert.Null(g.At("body"));
 			g.Clean();
 		}
 	}

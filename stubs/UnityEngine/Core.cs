@@ -603,6 +603,7 @@ namespace UnityEngine
 			mouse_up = !left && mouse_held;
 			mouse_held = left;
 			if (fingers.Count > 0) mousePosition = new Vector3(fingers[fingers.Count - 1].position.x, fingers[fingers.Count - 1].position.y, 0);
+			if (fingers.Any(t => t.phase == TouchPhase.Began)) last_mouse = mousePosition;
 		}
 
 		public static bool GetKey(string name) { return held.Contains(KeyOf(name)); }
@@ -646,7 +647,9 @@ namespace UnityEngine
 			loading = false; pending_scene = -1; quit = false; fixed_acc = 0;
 			Time.time = 0; Time.frameCount = 0; Time.timeScale = 1;
 			Input.held.Clear(); Input.pending_press.Clear(); Input.pending_release.Clear(); Input.taps.Clear(); Input.held_touches.Clear(); Input.touch_list.Clear(); Input.pending_tap = null; Input.pending_fingers = null;
-			Input.mouse_held = Input.mouse_down = Input.mouse_up = false;
+			Input.mouse_held = Input.mouse_down = Input.mouse_up = Input.right_held = Input.pending_lift = false;
+			Input.pending_scroll = 0; Input.mousePosition = Vector3.zero;
+			RenderSettings.Reset();
 			Application.isEditor = false;
 			PlayerPrefs.Reload();
 			AndroidInAppPurchaseManager.Reset();

@@ -180,11 +180,16 @@ namespace UnityEngine
 
 	public static class RenderSettings
 	{
-		public static bool fog;
-		public static Color fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
-		public static float fogDensity = 0.01f;
-		public static Color ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
-		public static Material skybox = new Material(Shader.Find("Skybox/Procedural")) { name = "Default-Skybox" };
+		public static Color fogColor;
+		public static float fogDensity;
+		public static Material skybox;
+		static RenderSettings() { Reset(); }
+		internal static void Reset()
+		{
+			fogColor = new Color(0.5f, 0.5f, 0.5f, 1f);
+			fogDensity = 0.01f;
+			skybox = new Material(Shader.Find("Skybox/Procedural")) { name = "Default-Skybox" };
+		}
 	}
 
 	// legacy particles: the emitter holds its settings and counts the particles it has alive

@@ -1,4 +1,5 @@
 // Stand-in for Unity's engine (UnityEngine): colliders, rigidbodies, joints, ray casts, trigger/collision messages and the camera. Not Unity's code; written from the game's calls.
+// Plain, not a physics engine: joints hold their settings and are not solved, and a body under another moving body rides with it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
