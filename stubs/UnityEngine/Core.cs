@@ -171,7 +171,7 @@ namespace UnityEngine
 		public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
 		public void SendMessage(string method, object value, SendMessageOptions options)
 		{
-			bool got = activeInHierarchy && Engine.Deliver(this, method, value, false);
+			bool got = activeInHierarchy && Engine.Deliver(this, method, value);
 			if (!got && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + method + " has no receiver!");
 		}
@@ -181,7 +181,7 @@ namespace UnityEngine
 		public void BroadcastMessage(string method, object value, SendMessageOptions options)
 		{
 			bool got = false;
-			foreach (GameObject g in Engine.TreeOf(this, false)) got |= Engine.Deliver(g, method, value, false);
+			foreach (GameObject g in Engine.TreeOf(this, false)) got |= Engine.Deliver(g, method, value);
 			if (!got && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("BroadcastMessage " + method + " has no receiver!");
 		}
@@ -723,7 +723,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static bool Deliver(GameObject g, string name, object value, bool _unused)
+		internal static bool Deliver(GameObject g, string name, object value)
 		{
 			bool got = false;
 			foreach (Component c in g.components.ToArray())
@@ -851,7 +851,7 @@ namespace UnityEngine
 			foreach (FieldInfo f in Fields(copy.GetType()))
 			{
 				if (f.DeclaringType.Assembly == typeof(Engine).Assembly && !engine_type) continue;
-				if (!engine_type && !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsNotSerialized || f.IsInitOnly) continue;
+				if (!engine_type && !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
 				if (f.Name == "awake_done" || f.Name == "started" || f.Name == "destroyed" || f.Name == "instance_id") continue;
 				if (engine_type && (f.Name == "go" || f.FieldType == typeof(List<Transform>) || f.Name == "parent_tr")) continue;
 				object v = f.GetValue(src);
@@ -997,7 +997,7 @@ namespace UnityEngine
 				loading = true;
 				build_scene(scene);
 				FinishLoad();
-				foreach (GameObject g in objects.ToArray()) if (g.activeInHierarchy) Deliver(g, "OnLevelWasLoaded", scene, false);
+				foreach (GameObject g in objects.ToArray()) if (g.activeInHierarchy) Deliver(g, "OnLevelWasLoaded", scene);
 			}
 		}
 	}
