@@ -80,7 +80,6 @@ namespace UnityEngine
 			if (index < 0 || index >= positions.Length) throw new IndexOutOfRangeException("LineRenderer.SetPosition index out of bounds!");
 			positions[index] = position;
 		}
-		public Vector3 GetPosition(int index) { return positions[index]; }
 	}
 
 	public class Mesh : Object, ICloneFixup
@@ -100,7 +99,6 @@ namespace UnityEngine
 		}
 
 		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])(value ?? new Vector3[0]).Clone(); } }
-		public Vector3[] normals { get { return (Vector3[])norms.Clone(); } set { norms = (Vector3[])(value ?? new Vector3[0]).Clone(); } }
 		public int[] triangles { get { return (int[])tris.Clone(); } set { tris = (int[])(value ?? new int[0]).Clone(); } }
 		public int vertexCount { get { return verts.Length; } }
 
@@ -174,7 +172,6 @@ namespace UnityEngine
 
 	public class Light : Behaviour
 	{
-		public float intensity = 1f;
 		public Color color = Color.white;
 	}
 
@@ -197,16 +194,14 @@ namespace UnityEngine
 	{
 		bool own_enabled = true;
 		public bool emit = true;
-		public float minSize = 0.1f, maxSize = 0.1f, minEnergy = 3f, maxEnergy = 3f, minEmission = 50f, maxEmission = 50f;
+		public float minEnergy = 3f, maxEnergy = 3f, minEmission = 50f, maxEmission = 50f;
 		List<float> deaths = new List<float>();
 		float carry;
 
 		public bool enabled { get { return own_enabled; } set { own_enabled = value; } }
 		internal override bool is_enabled { get { return own_enabled; } }
-		public int particleCount { get { deaths.RemoveAll(d => d <= Time.time); return deaths.Count; } }
 		public void Emit() { Emit((int)Math.Round(Random.Range(minEmission, maxEmission))); }
 		public void Emit(int count) { for (int i = 0; i < count; i++) deaths.Add(Time.time + Random.Range(minEnergy, maxEnergy)); }
-		public void ClearParticles() { deaths.Clear(); }
 
 		void IFrameUpdate.FrameUpdate()
 		{
@@ -224,7 +219,6 @@ namespace UnityEngine
 	{
 		bool playing, paused;
 		public bool isPlaying { get { return playing; } }
-		public bool isPaused { get { return paused; } }
 		public bool isStopped { get { return !playing && !paused; } }
 		public void Play() { playing = true; paused = false; }
 		public void Stop() { playing = false; paused = false; }
@@ -257,11 +251,6 @@ namespace UnityEngine
 
 		public TextureFormat format { get { return fmt; } }
 
-		public Color GetPixel(int x, int y)
-		{
-			if (w == 0 || h == 0) return new Color(0, 0, 0, 0);
-			return pixels[Mathf.Clamp(y, 0, h - 1) * w + Mathf.Clamp(x, 0, w - 1)];
-		}
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = c; }
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void SetPixels(Color[] colors)
@@ -398,7 +387,6 @@ namespace UnityEngine
 		public void Play() { playing = clip != null; paused = false; start_time = Time.time; }
 		public void Stop() { playing = false; paused = false; one_shots_end = -1f; }
 		public void Pause() { if (ClipRunning) { paused_at = time; paused = true; playing = false; } }
-		public void UnPause() { if (paused) { paused = false; playing = true; time = paused_at; } }
 		public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
@@ -479,7 +467,6 @@ namespace UnityEngine
 		internal List<Binding> bindings = new List<Binding>();
 		public bool legacy;
 		public WrapMode wrapMode = WrapMode.Default;
-		public float frameRate = 60f;
 
 		public AnimationClip() { name = ""; }
 		public float length
@@ -626,13 +613,8 @@ namespace UnityEngine
 		Dictionary<string, object> values = new Dictionary<string, object>();
 		T Get<T>(string name) { return values.TryGetValue(name, out object v) && v is T t ? t : default(T); }
 		public void SetBool(string name, bool value) { values[name] = value; }
-		public bool GetBool(string name) { return Get<bool>(name); }
 		public void SetFloat(string name, float value) { values[name] = value; }
 		public float GetFloat(string name) { return Get<float>(name); }
-		public void SetInteger(string name, int value) { values[name] = value; }
-		public int GetInteger(string name) { return Get<int>(name); }
-		public void SetTrigger(string name) { values[name] = true; }
-		public void ResetTrigger(string name) { values[name] = false; }
 		void ICloneFixup.AfterClone() { values = new Dictionary<string, object>(values); }
 	}
 }
@@ -642,7 +624,7 @@ namespace UnityEngine.AI
 	// walks straight over the XZ plane toward its destination (no navigation mesh to route around)
 	public class NavMeshAgent : Behaviour, IFrameUpdate
 	{
-		public float speed = 3.5f, angularSpeed = 120f, acceleration = 8f, stoppingDistance;
+		public float speed = 3.5f, angularSpeed = 120f, stoppingDistance;
 		public bool updatePosition = true, updateRotation = true, isStopped;
 		Vector3 dest, vel;
 		bool has_path;
@@ -660,7 +642,6 @@ namespace UnityEngine.AI
 		}
 		public bool SetDestination(Vector3 target) { dest = target; has_path = true; return true; }
 		public void Stop() { isStopped = true; }
-		public void Resume() { isStopped = false; }
 
 		void IFrameUpdate.FrameUpdate()
 		{
