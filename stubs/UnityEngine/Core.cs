@@ -18,7 +18,7 @@ namespace UnityEngine
 		internal bool destroyed;
 		internal float destroy_at = -1;
 		string own_name = "";
-		static int next_id = 1;
+		internal static int next_id = 1;
 		internal int instance_id = next_id++;
 
 		public virtual string name { get { return own_name; } set { own_name = value; } }
@@ -113,7 +113,6 @@ namespace UnityEngine
 		{
 			get { return !destroyed && !is_prefab && active_self && (tr.parent_tr == null || tr.parent_tr.go.activeInHierarchy); }
 		}
-		internal bool in_scene { get { return !destroyed && !is_prefab; } }
 
 		public void SetActive(bool value)
 		{
@@ -790,7 +789,7 @@ namespace UnityEngine
 			if (!(original is GameObject) && !(original is Component))
 			{
 				Object copy = original.ShallowCopy();
-				copy.instance_id = new Object().instance_id;
+				copy.instance_id = Object.next_id++;
 				copy.name = original.name + "(Clone)";
 				if (copy is ICloneFixup f) f.AfterClone();
 				return copy;
@@ -824,7 +823,7 @@ namespace UnityEngine
 				Component n;
 				if (c.GetType().Assembly == typeof(Engine).Assembly) n = (Component)c.ShallowCopy();
 				else n = (Component)Activator.CreateInstance(c.GetType(), true);
-				n.instance_id = new Object().instance_id;
+				n.instance_id = Object.next_id++;
 				n.go = g;
 				if (n is MonoBehaviour mb) { mb.awake_done = false; mb.started = false; }
 				if (n is Transform t) { t.children = new List<Transform>(); t.parent_tr = null; g.tr = t; }

@@ -190,14 +190,13 @@ namespace UnityEngine
 		float own_mass = 1f;
 		Vector3 own_velocity, own_angular, com;
 		bool com_set;
-		internal bool sleeping;
 		internal Vector3 acc, dv, ang_acc, ang_dv, step_velocity;
 
 		public float mass { get { return own_mass; } set { own_mass = Math.Max(value, 1e-7f); } }
 		public float drag { get; set; }
 		public float angularDrag { get; set; } = 0.05f;
-		public Vector3 velocity { get { return own_velocity; } set { own_velocity = value; sleeping = false; } }
-		public Vector3 angularVelocity { get { return own_angular; } set { own_angular = value; sleeping = false; } }
+		public Vector3 velocity { get { return own_velocity; } set { own_velocity = value; } }
+		public Vector3 angularVelocity { get { return own_angular; } set { own_angular = value; } }
 		public bool isKinematic { get; set; }
 		public bool useGravity { get; set; } = true;
 		public float maxAngularVelocity { get; set; } = 7f;
@@ -229,12 +228,11 @@ namespace UnityEngine
 			return mass * Math.Max((z.x * z.x + z.y * z.y + z.z * z.z) / 18f, 0.01f);
 		}
 
-		public void WakeUp() { sleeping = false; }
+		public void WakeUp() { }
 
 		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			sleeping = false;
 			switch (mode)
 			{
 				case ForceMode.Force: acc += force / mass; break;
@@ -246,7 +244,6 @@ namespace UnityEngine
 		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
-			sleeping = false;
 			switch (mode)
 			{
 				case ForceMode.Force: ang_acc += torque / Inertia(); break;
@@ -483,7 +480,7 @@ namespace UnityEngine
 			foreach (Rigidbody b in Engine.Active<Rigidbody>().ToArray())
 			{
 				b.step_velocity = b.velocity;
-				if (b.isKinematic || b.sleeping) continue;
+				if (b.isKinematic) continue;
 				bool under = false;
 				for (Transform t = b.transform.parent; t != null && !under; t = t.parent) under = Moving(t.gameObject.GetComponent<Rigidbody>());
 				if (under) continue;
