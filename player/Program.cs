@@ -60,7 +60,13 @@ public static class Player
 			case "send":
 				GameObject target = At(w[1]);
 				if (target == null) Console.WriteLine("no active object at " + w[1]);
-				else target.SendMessage(w[2], w.Length > 3 ? Arg(target, w[2], string.Join(" ", w.Skip(3))) : null, SendMessageOptions.RequireReceiver);
+				else Send(target, w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
+				break;
+			case "set":
+				Component bar = (Component)At(w[1])?.GetComponent<Slider>() ?? At(w[1])?.GetComponent<Scrollbar>();
+				if (bar == null) Console.WriteLine("no slider or scrollbar at " + w[1]);
+				else if (bar is Slider slider) slider.value = float.Parse(w[2], inv);
+				else ((Scrollbar)bar).value = float.Parse(w[2], inv);
 				break;
 			case "tap":
 				Input.pending_tap = new Vector2(float.Parse(w[1], inv), float.Parse(w[2], inv));
@@ -105,18 +111,30 @@ public static class Player
 		return null;
 	}
 
-	static object Arg(GameObject target, string method, string text)
+	// what a UI button does: calls the public METHOD of a script at PATH, never a private one
+	static void Send(GameObject target, string path, string method, string text)
 	{
-		foreach (Component c in target.GetComponents<Component>())
-			foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-			{
-				if (m.Name != method || m.GetParameters().Length != 1) continue;
-				Type t = m.GetParameters()[0].ParameterType;
-				if (t == typeof(GameObject)) return At(text);
-				if (t == typeof(Vector2)) { string[] v = text.Split(','); return new Vector2(float.Parse(v[0], inv), float.Parse(v[1], inv)); }
-				return Convert.ChangeType(text, t, inv);
-			}
-		return text;
+		var found = target.GetComponents<MonoBehaviour>()
+			.SelectMany(c => c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(m => m.Name == method && m.GetParameters().Length <= 1).Select(m => (c, m)))
+			.OrderBy(f => f.m.GetParameters().Length == (text == null ? 0 : 1) ? 0 : 1).ToList();
+		if (found.Count == 0) { Console.WriteLine("no public method " + method + " at " + path); return; }
+		var (script, call) = found[0];
+		object value = null;
+		if (text != null && call.GetParameters().Length == 1)
+		{
+			Type t = call.GetParameters()[0].ParameterType;
+			try { value = Arg(t, text); }
+			catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException || e is IndexOutOfRangeException)
+			{ Console.WriteLine("\"" + text + "\" is no " + t.Name + " for " + method); return; }
+		}
+		if (Engine.Invoke(script, call, value) is System.Collections.IEnumerator routine) Engine.StartRoutine(script, routine, method);
+	}
+
+	static object Arg(Type t, string text)
+	{
+		if (t == typeof(GameObject)) return At(text);
+		if (t == typeof(Vector2)) { string[] v = text.Split(','); return new Vector2(float.Parse(v[0], inv), float.Parse(v[1], inv)); }
+		return Convert.ChangeType(text, t, inv);
 	}
 
 	static Vector3 ScreenPoint(GameObject o)

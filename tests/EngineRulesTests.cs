@@ -167,10 +167,15 @@ public class EngineRulesTests
 	}
 
 	[Fact]
-	public void A_button_bound_to_a_missing_method_logs_an_error()
+	public void Send_calls_only_a_public_method_and_refuses_a_bad_argument()
 	{
 		using var g = new Game();
-		Assert.Contains("Error: SendMessage OpenMenu has no receiver!", g.Run("wait 1.5", Cam + "OpenMenu"));
+		g.Run("wait 1.5");
+		int bolts = PlayerPrefs.GetInt("money");
+		Assert.Contains("no public method TakeMoney at orbit_cam/camera", g.Run(Cam + "TakeMoney 5000"));
+		Assert.Equal(bolts, PlayerPrefs.GetInt("money"));
+		Assert.Contains("\"yes\" is no Boolean for PlayButton", g.Run(Cam + "PlayButton yes", "wait 0.1"));
+		Assert.Equal(bolts, PlayerPrefs.GetInt("money"));
 	}
 
 	[Fact]
@@ -180,11 +185,12 @@ public class EngineRulesTests
 		Add(g, 0, Joint(g, 1));
 		// text_effect.Effect dims then restores the text: its window closing stops it dimmed
 		Text help = Gui("helps/scrool_help/text").GetComponent<Text>();
-		g.Run("send GUI/helps/scrool_help/text Effect", "wait 0.1", Cam + "SroolHelpNext", "wait 1");
+		g.Message("GUI/helps/scrool_help/text", "Effect");
+		g.Run("wait 0.1", Cam + "SroolHelpNext", "wait 1");
 		Assert.True(help.color.b < 0.9f);
 		// at half speed the dust of a hit (2 s of game time) lasts 4 s
 		g.Run(Cam + "PlayButton false", "wait 1");
-		g.Get<Slider>("GUI/controls/time").value = 0.5f;
+		g.Run("set GUI/controls/time 0.5");
 		g.Run("send root/body Damage 1", "wait 3");
 		GameObject dust = g.At("dust(Clone)");
 		Assert.NotNull(dust);

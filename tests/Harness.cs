@@ -33,6 +33,15 @@ public class Game : IDisposable
 		return output.ToString().Substring(start);
 	}
 
+	// a message the game's own code sends (reaching private methods, as Unity's SendMessage does), then one frame
+	public string Message(string path, string method, object arg = null)
+	{
+		int start = output.GetStringBuilder().Length;
+		Player.At(path).SendMessage(method, arg);
+		Player.Frame();
+		return output.ToString().Substring(start);
+	}
+
 	public string Output { get { return output.ToString(); } }
 
 	public GameObject At(string path) { return Player.At(path); }

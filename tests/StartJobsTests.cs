@@ -238,7 +238,7 @@ public class StartJobsTests
 		Assert.DoesNotContain(g.At("root").GetComponentsInChildren<Transform>(), t => t.name == "joint");
 		Assert.False(g.Get<Rigidbody>("root").isKinematic);
 		Assert.NotNull(g.At("GUI/controls"));
-		g.Get<Slider>("GUI/controls/time").value = 0.5f;
+		g.Run("set GUI/controls/time 0.5");
 		g.Run(Cam + "Rool true", "press up", "press left", "wait 0.2", "release up", "release left", Cam + "Rool false", Cam + "SwitchMagnet");
 		Assert.Equal(0.5f, Time.timeScale);
 		g.Run(Cam + "ReloadLevel", "wait 1.5");
@@ -286,9 +286,7 @@ public class StartJobsTests
 		NewBuild(g, "dl");
 		conf_joint_rull part = AddPart(g, true);
 		g.Run(Cam + "Controlsq", Cam + "OpenDelayDialog", Tap(part.transform.Find("owheel")));
-		g.Get<Scrollbar>("GUI/delay_controler/Panel/delay_scroll").value = 0.05f;
-		g.Get<Scrollbar>("GUI/delay_controler/Panel/doing_scroll").value = 0.05f;
-		g.Run("wait 0.1");
+		g.Run("set GUI/delay_controler/Panel/delay_scroll 0.05", "set GUI/delay_controler/Panel/doing_scroll 0.05", "wait 0.1");
 		Assert.Equal("0.5", g.Get<Text>("GUI/delay_controler/Panel/doing_text").text);
 		g.Run(Cam + "DelayControlReady", Cam + "PlayButton false", "wait 1", Cam + "Rool true");
 		float[] turns = new float[8];
@@ -356,7 +354,8 @@ public class StartJobsTests
 		g.Run("wait 1.5");
 		NewBuild(g, "o");
 		AndroidInAppPurchaseManager.Client.Inventory.MarkPurchased("offer");
-		g.Run(Cam + "GoToOffer", Cam + "TrueGetOffer", "wait 0.2");
+		g.Message("orbit_cam/camera", "GoToOffer");
+		g.Run(Cam + "TrueGetOffer", "wait 0.2");
 		Assert.Equal(100, PlayerPrefs.GetInt("Offer"));
 		foreach (int i in new[] { 1, 3, 5, 9 })
 		{

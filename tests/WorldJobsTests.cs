@@ -350,7 +350,7 @@ public class WorldJobsTests
 			// the first in the yard may be one hatched while it was hidden: it stands, and dies all the same
 			chiken hen = g.Get<chiken>("chikens/chiken(Clone)");
 			int bolts = Bolts;
-			g.Run("send chikens/chiken(Clone) AddDamage 10");
+			g.Message("chikens/chiken(Clone)", "AddDamage", 10);
 			Assert.Equal(bolts + hen.money, Bolts);
 			Assert.Equal(1, Made("blood_fontain"));
 			g.Run("wait 1");
@@ -369,7 +369,7 @@ public class WorldJobsTests
 			Assert.Null(g.At("coin"));
 			Assert.Equal(bolts + 1, Bolts);
 			Assert.Equal(10, Made("money_bolt"));
-			g.Run("send money_bolt(Clone) OnTriggerEnter");
+			g.Message("money_bolt(Clone)", "OnTriggerEnter");
 			Assert.Equal(9, Made("money_bolt"));
 			Assert.Equal(bolts + 2, Bolts);
 			g.Run("send barrier Damage 2");
@@ -452,10 +452,11 @@ public class WorldJobsTests
 			g.Run("wait 3");
 			Assert.False(piece);
 			Renderer pool = g.Get<Renderer>("blood_pool");
-			g.Run("send blood_pool Blood");
+			g.Message("blood_pool", "Blood");
 			Assert.Equal(g.Get<blooder>("blood_pool").tex[0], pool.material.mainTexture);
 			Text help = g.At("GUI/helps/scrool_help/text").GetComponent<Text>();
-			g.Run("send GUI/helps/scrool_help/text Effect", "wait 0.1");
+			g.Message("GUI/helps/scrool_help/text", "Effect");
+			g.Run("wait 0.1");
 			Assert.True(help.color.b < 0.9f);
 			g.Run("wait 1");
 			Assert.Equal(1f, help.color.b, 2);
@@ -474,7 +475,7 @@ public class WorldJobsTests
 	{
 		using (Game g = New())
 		{
-			string said = g.Run(Cam + "GoToOffer");
+			string said = g.Message("orbit_cam/camera", "GoToOffer");
 			Assert.True(g.At("GUI/offer").activeSelf);
 			string[] lines = said.Split('\n');
 			double t = double.Parse(lines.Last(l => l.Trim().Length > 0), System.Globalization.CultureInfo.InvariantCulture);
@@ -490,9 +491,9 @@ public class WorldJobsTests
 	{
 		using (Game g = New(Body, RootTop, Gun, TRight))
 		{
-			g.Run("send tests Check");
+			g.Message("tests", "Check");
 			Assert.NotEmpty(g.Get<tests>("tests").bads);
-			Assert.Equal("2", g.Run("send lineika Update").Trim());
+			Assert.Equal("2", g.Message("lineika", "Update").Trim());
 			Assert.Equal(new Vector3(0f, -0.4f, 0f), g.Get<Rigidbody>("test_cen").centerOfMass);
 			g.Run("send GUI/constructor/destroy ToDestroy");
 			Assert.Equal("Building", g.At("GUI/constructor/destroy/Text").GetComponent<Text>().text);
