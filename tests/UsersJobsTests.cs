@@ -97,7 +97,8 @@ public class UsersJobsTests
 			g.Run(C + "SortByDate", "wait 0.1", "send " + List + "/mech0 SendLoad", "wait 1");
 			Assert.Null(g.At("GUI/firebase/users_mechs"));
 			Assert.NotNull(g.At("GUI/load_users_mech/voite"));
-			Assert.True(File.Exists(Path.Combine(g.data, "saves_from_base", "rover.gn")));
+			// tried, not saved: the download went to the temporary file, deleted once loaded
+			Assert.Empty(Directory.GetFiles(Path.Combine(g.data, "saves_from_base")));
 			g.Run(C + "PlayButton true", "wait 2");
 			Assert.NotNull(g.At("GUI/controls"));
 			g.Run(C + "ReloadLevel", "wait 2");

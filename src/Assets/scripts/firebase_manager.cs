@@ -205,7 +205,7 @@ public class firebase_manager : MonoBehaviour {
 
 	void LoadApparat(string name){
 		if (from_saves) {
-			LoadFromFolder (name);
+			LoadFromFolder (name, name);
 		} else {
 			mechs_ref.Child (name).ValueChanged += TakeApparat;
 		}
@@ -221,16 +221,14 @@ public class firebase_manager : MonoBehaviour {
 		if (!Directory.Exists (folder)) {
 			Directory.CreateDirectory (folder);
 		}
-		File.WriteAllBytes (folder + name + ".gn", Convert.FromBase64String (args.Snapshot.Child ("gn").Value.ToString ()));
-		if (args.Snapshot.Child ("jpg").Exists) {
-			File.WriteAllBytes (folder + name + ".jpg", Convert.FromBase64String (args.Snapshot.Child ("jpg").Value.ToString ()));
-		}
-		LoadFromFolder (name);
+		// a build to try goes to the temporary file that the constructor deletes once loaded
+		File.WriteAllBytes (folder + "tempory_user_mech.gn", Convert.FromBase64String (args.Snapshot.Child ("gn").Value.ToString ()));
+		LoadFromFolder (name, "tempory_user_mech");
 	}
 
-	private void LoadFromFolder(string name){
+	private void LoadFromFolder(string name, string file){
 		cam.SendMessage ("SetLoadedApparatName", name, SendMessageOptions.DontRequireReceiver);
-		cam.GetComponent<constructor> ().LoadTranslator (name, "/saves_from_base/");
+		cam.GetComponent<constructor> ().LoadTranslator (file, "/saves_from_base/");
 	}
 
 	////////////
