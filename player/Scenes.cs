@@ -114,11 +114,11 @@ public static class Scenes
 			"constructor/rate_q", "constructor/build_1", "constructor/send_ban", "constructor/send_ban_20", "constructor/save_changes_q" })
 			U(p);
 		U("help_cursor").AddComponent<Animator>();
-		T("recenter/Text", "Zoom");
+		T("recenter/Text").gameObject.AddComponent<getmytext>().my_id = 26;
 		U("constructor", "constructor").AddComponent<click_tester>();
 		U("constructor/obj_img").AddComponent<Image>();
-		T("constructor/build/Text", "Create");
-		T("constructor/destroy/Text", "Erasing");
+		T("constructor/build/Text").gameObject.AddComponent<getmytext>().my_id = 1;
+		T("constructor/destroy/Text").gameObject.AddComponent<getmytext>().my_id = 2;
 		T("constructor/money/Text");
 		foreach (string cat in new[] { "bodies", "wheels", "mechs", "waters", "flyes", "knifes", "guns" })
 		{

@@ -432,10 +432,13 @@ public class StartJobsTests
 		g.Run("wait 1.5", Cam + "Help_q_Yes");
 		Assert.NotNull(g.At("GUI/new_helps"));
 		g.Run(Cam + "CloseNewHelps", Cam + "SroolHelpNext");
+		Assert.Null(g.At("GUI/new_helps"));
 		Assert.NotNull(g.At("GUI/helps/build_help"));
 		g.Run(Cam + "BuildHelpNext");
 		Assert.NotNull(g.At("GUI/helps/destroy_help"));
-		g.Run(Cam + "DestroyHelpNext", Cam + "OpemMenu");
+		g.Run(Cam + "DestroyHelpNext");
+		Assert.Equal("Erasing", g.At("GUI").transform.Find("constructor/destroy/Text").GetComponent<Text>().text);
+		g.Run(Cam + "OpemMenu");
 		Assert.Null(g.At("GUI/helps"));
 		Assert.NotNull(g.At("GUI/menu_window"));
 		string links = g.Run(Cam + "RateGame", Cam + "OpenSite", Cam + "OpenVK", Cam + "OpenRulezz", Cam + "OpenShareMenu");

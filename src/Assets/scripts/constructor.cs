@@ -902,6 +902,7 @@ public class constructor : MonoBehaviour {
 	}
 
 	public void CloseNewHelps(){
+		new_help_window.SetActive(false);
 		state = "main_menu";
 	}
 
@@ -922,8 +923,8 @@ public class constructor : MonoBehaviour {
 		help_cursor.SetActive(false);
 		root_gui.transform.Find("helps").gameObject.SetActive(false);
 		
-		button_state_text.text = "Удаление";
-		build_del_text.text = "Создать";
+		button_state_text.text = destroy_text;
+		build_del_text.text = build_text;
 		
 		recenter_button.SetActive(true);
 		state = "constructor";
