@@ -66,10 +66,27 @@ public class WorldJobsTests
 	}
 
 	[Fact]
+	public void MotorWheelsOnTheRootDriveFromTheKeysInPlay()
+	{
+		using (Game g = New(MotorWheel, RootLeft, MotorWheel, RootFront))
+		{
+			Play(g);
+			HingeJoint[] hinges = All<HingeJoint>();
+			Assert.Equal(2, hinges.Length);
+			Assert.All(hinges, h => Assert.Equal(g.At("root").GetComponent<Rigidbody>(), h.connectedBody));
+			g.Run("press up", "wait 0.1");
+			Assert.Equal(new[] { -50f, 50f }, hinges.Select(h => h.motor.targetVelocity).OrderBy(v => v));
+			g.Run("release up", "press left", "wait 0.1", "release left", "wait 0.1");
+			Assert.All(hinges, h => Assert.Equal(0f, h.motor.targetVelocity));
+			g.Clean();
+		}
+	}
+
+	[Fact]
 	public void MotorsOfABrokenOffPieceRunFromTheControls()
 	{
-		// root - B - C, with a motor wheel, a wheel and an axis on C: B breaks, C's parts get their own bodies
-		using (Game g = New(Body, RootFront, Body, BFront, MotorWheel, CFront, Wheel, CLeft, Axis, CTop))
+		// root - B - C, with a wheel and an axis on C: B breaks, C's parts get their own bodies
+		using (Game g = New(Body, RootFront, Body, BFront, Wheel, CLeft, Axis, CTop))
 		{
 			Play(g);
 			Assert.Empty(All<HingeJoint>());
@@ -77,13 +94,12 @@ public class WorldJobsTests
 			Assert.Equal(1, Made("dust"));
 			Rigidbody piece = g.At("body").GetComponent<Rigidbody>();
 			Assert.NotNull(piece);
-			Assert.NotNull(g.At("root/motor_wheel"));
 			g.Run("press down", "wait 0.2");
 			HingeJoint[] hinges = All<HingeJoint>();
-			// the motor wheel and the axis's first hinge, then the wheel
-			Assert.Equal(2, hinges.Count(h => h.connectedBody == piece && h.motor.targetVelocity == 50f && h.motor.force == 20000f));
+			// the axis's first hinge, then the wheel
+			Assert.Equal(1, hinges.Count(h => h.connectedBody == piece && h.motor.targetVelocity == 50f && h.motor.force == 20000f));
 			Assert.Contains(hinges, h => h.connectedBody == piece && h.motor.targetVelocity == -200f && h.motor.force == 100f);
-			Assert.Equal(3, hinges.Count(h => h.motor.targetVelocity != 0f));
+			Assert.Equal(2, hinges.Count(h => h.motor.targetVelocity != 0f));
 			g.Run("release down", "press left", "wait 0.2");
 			Assert.Contains(All<HingeJoint>(), h => h.connectedBody != piece && h.motor.targetVelocity == -50f);
 			g.Clean();
@@ -236,6 +252,8 @@ public class WorldJobsTests
 				bombs = System.Math.Max(bombs, Made("bomb"));
 			}
 			Assert.True(arrows > 0 && balls > 0 && bombs > 0);
+			// the big cannon's volleys do not blow it up
+			Assert.NotNull(g.At("des/cannon_big"));
 			Assert.True(Made("dust") > 0);
 			g.Clean();
 		}
@@ -291,6 +309,18 @@ public class WorldJobsTests
 			Assert.Null(g.At("shed"));
 			Assert.NotNull(g.At("des"));
 			Assert.True(Bolts >= bolts + 3);
+			g.Clean();
+		}
+	}
+
+	[Fact]
+	public void SoftBodyPointsOnTheShedHitAsTheirBlock()
+	{
+		// the soft body on D's left instead of the knife: its points come down on the shed, a body's hit breaks nothing
+		using (Game g = New(Body, RootFront, Body, BFront, Body, CFront, Soft, DLeft))
+		{
+			Play(g);
+			Assert.NotNull(g.At("shed"));
 			g.Clean();
 		}
 	}

@@ -131,6 +131,11 @@ namespace UnityEngine
 			return null;
 		}
 		public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = transform; t != null; t = t.parent) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
+			return default(T);
+		}
 		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>(false).FirstOrDefault(); }
 		public T GetComponentInChildren<T>(bool include_inactive) { return GetComponentsInChildren<T>(include_inactive).FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -358,6 +363,8 @@ namespace UnityEngine
 		public void SetParent(Transform p, bool world_position_stays)
 		{
 			if (p is null || p.destroyed) p = null;
+			// as Unity, a transform is never put under itself or its own child
+			for (Transform t = p; t != null; t = t.parent_tr) if (t == this) return;
 			Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
 			var before = Engine.ActiveSnapshot(go);
 			if (parent_tr != null) parent_tr.children.Remove(this);

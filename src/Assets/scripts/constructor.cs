@@ -1811,6 +1811,13 @@ public class constructor : MonoBehaviour {
 	}
 
 	private IEnumerator InitBuild(){
+		rull[] rulls = root_obj.GetComponentsInChildren<rull> ();
+		for (int i = 0; i < rulls.Length; i++) {
+			if (rulls[i].transform.Find ("owheel") != null) {
+				rulls[i].SendMessage ("NewParent");
+				yield return new WaitForSeconds(0.01f);
+			}
+		}
 		conf_joint_rull[] cons = root_obj.GetComponentsInChildren<conf_joint_rull> ();
 		for (int i = 0; i < cons.Length; i++) {
 			cons[i].NewParent();

@@ -34,10 +34,10 @@ public class root_obj : MonoBehaviour {
               if (contact.thisCollider.name != "joint")
               {
                   
-                  if (contact.thisCollider.gameObject.GetComponent<obj_tupe>().tupe == el_tupe.spusk)
+                  if (contact.thisCollider.gameObject.GetComponentInParent<obj_tupe>().tupe == el_tupe.spusk)
                       if (other.relativeVelocity.magnitude > 3f)
                           contact.otherCollider.gameObject.SendMessage("DeadLite", SendMessageOptions.DontRequireReceiver);
-                  if (contact.thisCollider.gameObject.GetComponent<obj_tupe>().tupe == el_tupe.medweapon)
+                  if (contact.thisCollider.gameObject.GetComponentInParent<obj_tupe>().tupe == el_tupe.medweapon)
                       if (body.angularVelocity.magnitude < 3f)
                           if (other.relativeVelocity.magnitude < 2f)
                               contact.otherCollider.gameObject.SendMessage("DeadLite", SendMessageOptions.DontRequireReceiver);
@@ -45,7 +45,7 @@ public class root_obj : MonoBehaviour {
                           { }
                       else
                           contact.otherCollider.gameObject.SendMessage("DeadOnParts", SendMessageOptions.DontRequireReceiver);
-                  if (contact.thisCollider.gameObject.GetComponent<obj_tupe>().tupe == el_tupe.medweapon)
+                  if (contact.thisCollider.gameObject.GetComponentInParent<obj_tupe>().tupe == el_tupe.medweapon)
                       if (body.angularVelocity.magnitude < 3f)
                           if (body.velocity.magnitude < 2f)
                               contact.otherCollider.gameObject.SendMessage("DeadLite", SendMessageOptions.DontRequireReceiver);
@@ -53,7 +53,7 @@ public class root_obj : MonoBehaviour {
                               contact.otherCollider.gameObject.SendMessage("DeadOnHalfs", SendMessageOptions.DontRequireReceiver);
                       else
                           contact.otherCollider.gameObject.SendMessage("DeadOnParts", SendMessageOptions.DontRequireReceiver);
-                  if (contact.thisCollider.gameObject.GetComponent<obj_tupe>().tupe == el_tupe.specweapon)
+                  if (contact.thisCollider.gameObject.GetComponentInParent<obj_tupe>().tupe == el_tupe.specweapon)
                       contact.otherCollider.gameObject.SendMessage("DeadSpec", contact.thisCollider.gameObject, SendMessageOptions.DontRequireReceiver);
               }
               else

@@ -132,8 +132,8 @@ public class cannon_enemy : MonoBehaviour {
                 Instantiate(fire,t.position,t.rotation);
                 Instantiate(bullet,t.position,t.rotation);
                 yield return new WaitForSeconds(0.2f);
-                can_shot = true;
             }
+            can_shot = true;
         }
 
     }
