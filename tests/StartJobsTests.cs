@@ -36,7 +36,7 @@ public class StartJobsTests
 		int i = System.Array.FindIndex(g.Cons.objs, o => o.GetComponent<conf_joint_rull>() != null && o.GetComponent<conf_joint_rull>().is_wheel == wheel);
 		if (!g.Cons.objs[i].GetComponent<menu_image>().bayed) g.Run(Pick(g, i), Cam + "TrueBayItem");
 		g.Run(Pick(g, i), Joint(g, 0), "wait 0.3", Cam + "Create", "wait 0.2");
-		return Blocks(g).Single().GetComponent<conf_joint_rull>();
+		return Blocks(g).Last().GetComponent<conf_joint_rull>();
 	}
 
 	static float Turn(conf_joint_rull part)
@@ -254,6 +254,7 @@ public class StartJobsTests
 		using var g = new Game();
 		g.Run("wait 1.5");
 		NewBuild(g, "cb");
+		AddBlock(g, 1);
 		conf_joint_rull part = AddPart(g, false);
 		Transform owheel = part.transform.Find("owheel");
 		// Ready before the button is placed, or before a part is picked, flashes the step's help
@@ -264,7 +265,9 @@ public class StartJobsTests
 		g.Run(Tap(owheel), Cam + "SelectObjsReady");
 		string flip = g.Run(Tap(owheel));
 		Assert.Contains("Direct changet to", flip);
-		g.Run(Cam + "ChangeObjRotReady", Cam + "SelectIcoReady 2", Cam + "PlayButton false", "wait 1");
+		// the block placed before the hinge erased: the button keeps the hinge, after a save and a reload too
+		g.Run(Cam + "ChangeObjRotReady", Cam + "SelectIcoReady 2", Cam + "destr", Tap(Blocks(g)[0]), Cam + "Create", Cam + "destr");
+		g.Run(Cam + "PlayButton false", "wait 1");
 		custom_button b = g.Get<custom_button>("GUI/controls/cbutton1");
 		Assert.Equal(2, b.ico_index);
 		Assert.Equal(b.icos[2], b.transform.Find("ico").GetComponent<Image>().sprite);
@@ -275,6 +278,35 @@ public class StartJobsTests
 		Assert.Equal(new Vector2(100, 100) - new Vector2(640, 360), g.Get<RectTransform>("GUI/controls/cbutton1").anchoredPosition);
 		g.Run("send GUI/controls/cbutton1 buttonpress", "wait 0.3", "send GUI/controls/cbutton1 buttonup");
 		Assert.True(Turn(part) > 5f);
+		// a new build has none of the last one's buttons, in play or after a reload
+		g.Run(Cam + "ReloadLevel", "wait 1.5");
+		SaveAndLeave(g);
+		NewBuild(g, "two");
+		AddBlock(g, 1);
+		g.Run(Cam + "PlayButton false", "wait 1");
+		Assert.Null(g.At("GUI/controls/cbutton1"));
+		g.Run(Cam + "ReloadLevel", "wait 1.5", Cam + "PlayButton false", "wait 1");
+		Assert.Null(g.At("GUI/controls/cbutton1"));
+		g.Clean();
+	}
+
+	[Fact]
+	public void A_custom_button_drives_a_motor_wheel_in_its_picked_direction()
+	{
+		using var g = new Game();
+		g.Run("wait 1.5");
+		NewBuild(g, "mw");
+		int i = System.Array.FindIndex(g.Cons.objs, o => o.GetComponent<rull>() != null);
+		g.Run(Pick(g, i), Joint(g, 1), "wait 0.3", Cam + "Create", "wait 1");
+		Transform owheel = Blocks(g).Single().Find("owheel");
+		g.Run(Cam + "Controlsq", Cam + "CreateButton", "tap 100 100", Cam + "CreateButtonReady", Tap(owheel), Cam + "SelectObjsReady");
+		Assert.Contains("Direct changet to", g.Run(Tap(owheel)));
+		g.Run(Cam + "ChangeObjRotReady", Cam + "SelectIcoReady 0", Cam + "PlayButton false", "wait 1");
+		g.Run("send GUI/controls/cbutton1 buttonpress", "wait 0.1");
+		HingeJoint hinge = Object.FindObjectOfType<HingeJoint>();
+		Assert.Equal(50f, hinge.motor.targetVelocity);
+		g.Run("send GUI/controls/cbutton1 buttonup", "wait 0.1");
+		Assert.Equal(0f, hinge.motor.targetVelocity);
 		g.Clean();
 	}
 

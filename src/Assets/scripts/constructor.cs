@@ -793,7 +793,7 @@ public class constructor : MonoBehaviour {
 			}
 		}
 		
-		custom_button[] b_btns = game_gui.GetComponentsInChildren<custom_button> ();
+		custom_button[] b_btns = game_gui.GetComponentsInChildren<custom_button> (true);
 		foreach (custom_button btn in b_btns) {
 			Destroy(btn.gameObject);
 		}
@@ -2129,7 +2129,7 @@ public class constructor : MonoBehaviour {
 				temp_obj = null;
 				can_create = false;
 
-				custom_button[] bs = game_gui.GetComponentsInChildren<custom_button>();
+				custom_button[] bs = game_gui.GetComponentsInChildren<custom_button>(true);
 				foreach(custom_button b in bs){
 					game_gui.gameObject.SetActive(true);
 					b.SendMessage("ReCheckIndexis",SendMessageOptions.DontRequireReceiver);
@@ -2142,11 +2142,12 @@ public class constructor : MonoBehaviour {
 		if (state == "destroy" && temp_obj != null) {
 			menu_image[] imgs = temp_obj.GetComponentsInChildren<menu_image>();
 			UpdateMoney();
+			temp_obj.transform.SetParent (null);
 			Destroy(temp_obj);
 			renders = null;
 			StartCoroutine("CheckBuildBan");
 
-			custom_button[] bs = game_gui.GetComponentsInChildren<custom_button>();
+			custom_button[] bs = game_gui.GetComponentsInChildren<custom_button>(true);
 			foreach(custom_button b in bs){
 				game_gui.gameObject.SetActive(true);
 				b.SendMessage("ReCheckIndexis",SendMessageOptions.DontRequireReceiver);
@@ -2175,7 +2176,7 @@ public class constructor : MonoBehaviour {
 			}
 		}
 		
-		custom_button[] b_btns = game_gui.GetComponentsInChildren<custom_button> ();
+		custom_button[] b_btns = game_gui.GetComponentsInChildren<custom_button> (true);
 		foreach (custom_button btn in b_btns) {
 			Destroy(btn.gameObject);
 		}
@@ -2218,7 +2219,7 @@ public class constructor : MonoBehaviour {
 			}
 		}
 		
-		custom_button[] b_btns = game_gui.GetComponentsInChildren<custom_button> ();
+		custom_button[] b_btns = game_gui.GetComponentsInChildren<custom_button> (true);
 		foreach (custom_button btn in b_btns) {
 			Destroy(btn.gameObject);
 		}
@@ -2353,7 +2354,7 @@ public class constructor : MonoBehaviour {
 				}
 			}
 			
-			custom_button[] b_btns = game_gui.GetComponentsInChildren<custom_button> ();
+			custom_button[] b_btns = game_gui.GetComponentsInChildren<custom_button> (true);
 			foreach (custom_button btn in b_btns) {
 				Destroy(btn.gameObject);
 			}
@@ -2792,7 +2793,7 @@ public class constructor : MonoBehaviour {
 				}
 			} //For
 
-			custom_button[] buts = game_gui.GetComponentsInChildren<custom_button>();
+			custom_button[] buts = game_gui.GetComponentsInChildren<custom_button>(true);
 			foreach(custom_button b in buts){
 				Destroy(b.gameObject);
 			}

@@ -155,11 +155,16 @@ public class custom_button : MonoBehaviour {
 
             if (add_obj.name == "owheel")
             {
-                if (add_obj.transform.parent.GetComponent<conf_joint_rull>().is_linear == false)
+                // a motor wheel (rull) turns on its axies as a conf_joint_rull does; a part with neither has no direction
+                conf_joint_rull con = add_obj.transform.parent.GetComponent<conf_joint_rull>();
+                rull rl = add_obj.transform.parent.GetComponent<rull>();
+                Vector3 axies = con != null ? con.axies : rl != null ? rl.axies : Vector3.zero;
+                string invert = con != null ? con.invert : rl != null ? rl.invert : null;
+                if (con == null || con.is_linear == false)
                 {
                     indic = Instantiate(rot_dir_ind, add_obj.transform.position, add_obj.transform.rotation) as GameObject;
                     indicators.Add(indic);
-                    if (add_obj.transform.parent.GetComponent<conf_joint_rull>().axies == Vector3.forward)
+                    if (axies == Vector3.forward)
                     {
                         indic.transform.Find("ind").rotation = Quaternion.LookRotation(add_obj.transform.forward);
 
@@ -171,37 +176,37 @@ public class custom_button : MonoBehaviour {
                         if (add_obj.transform.parent.name == "wheel_big_m")
                             indic.transform.Find("ind").localPosition += new Vector3(0, 0, 1);
                     }
-                    if (add_obj.transform.parent.GetComponent<conf_joint_rull>().axies == Vector3.up)
+                    if (axies == Vector3.up)
                     {
                         indic.transform.Find("ind").rotation = Quaternion.LookRotation(add_obj.transform.up);
                         indic.transform.Find("ind").localPosition += new Vector3(0, 0.35f, 0);
                     }
-                    if (add_obj.transform.parent.GetComponent<conf_joint_rull>().invert == "fwd")
+                    if (invert == "fwd")
                     {
                         indic.transform.Find("ind").GetComponent<Renderer>().material.mainTexture = back_ind;
                         directs[objs.IndexOf(add_obj)] = -1;
                     }
-                    if (add_obj.transform.parent.GetComponent<conf_joint_rull>().invert == "back")
+                    if (invert == "back")
                     {
                         indic.transform.Find("ind").GetComponent<Renderer>().material.mainTexture = forward_ind;
                         directs[objs.IndexOf(add_obj)] = -1;
                     }
-                    if (add_obj.transform.parent.GetComponent<conf_joint_rull>().invert == "left")
+                    if (invert == "left")
                     {
                         indic.transform.Find("ind").GetComponent<Renderer>().material.mainTexture = back_ind;
                         directs[objs.IndexOf(add_obj)] = -1;
                     }
-                    if (add_obj.transform.parent.GetComponent<conf_joint_rull>().invert == "right")
+                    if (invert == "right")
                     {
                         indic.transform.Find("ind").GetComponent<Renderer>().material.mainTexture = forward_ind;
                         directs[objs.IndexOf(add_obj)] = -1;
                     }
-                    if (add_obj.transform.parent.GetComponent<conf_joint_rull>().invert == "up")
+                    if (invert == "up")
                     {
                         indic.transform.Find("ind").GetComponent<Renderer>().material.mainTexture = forward_ind;
                         directs[objs.IndexOf(add_obj)] = 1;
                     }
-                    if (add_obj.transform.parent.GetComponent<conf_joint_rull>().invert == "down")
+                    if (invert == "down")
                     {
                         indic.transform.Find("ind").GetComponent<Renderer>().material.mainTexture = back_ind;
                         directs[objs.IndexOf(add_obj)] = 1;
@@ -288,7 +293,8 @@ public class custom_button : MonoBehaviour {
         {
             if (objs[a] == obj)
             {
-                if (objs[a].transform.parent.GetComponent<conf_joint_rull>().is_linear == false)
+                conf_joint_rull con = objs[a].transform.parent.GetComponent<conf_joint_rull>();
+                if (con != null ? con.is_linear == false : objs[a].name == "owheel")
                 {
                     if (indicators[a].transform.Find("ind").GetComponent<Renderer>().material.mainTexture == back_ind)
                     {
