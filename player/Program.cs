@@ -63,10 +63,11 @@ public static class Player
 				else Send(target, w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
 				break;
 			case "set":
-				Component bar = (Component)At(w[1])?.GetComponent<Slider>() ?? At(w[1])?.GetComponent<Scrollbar>();
-				if (bar == null) Console.WriteLine("no slider or scrollbar at " + w[1]);
-				else if (bar is Slider slider) slider.value = float.Parse(w[2], inv);
-				else ((Scrollbar)bar).value = float.Parse(w[2], inv);
+				Slider slider = At(w[1])?.GetComponent<Slider>();
+				Scrollbar bar = At(w[1])?.GetComponent<Scrollbar>();
+				if (slider != null) slider.value = float.Parse(w[2], inv);
+				else if (bar != null) bar.value = float.Parse(w[2], inv);
+				else Console.WriteLine("no slider or scrollbar at " + w[1]);
 				break;
 			case "tap":
 				Input.pending_tap = new Vector2(float.Parse(w[1], inv), float.Parse(w[2], inv));
