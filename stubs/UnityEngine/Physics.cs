@@ -130,14 +130,7 @@ namespace UnityEngine
 		public bool enabled { get { return own_enabled; } set { own_enabled = value; } }
 		internal override bool is_enabled { get { return own_enabled; } }
 		public bool isTrigger { get; set; }
-		public Rigidbody attachedRigidbody
-		{
-			get
-			{
-				for (Transform t = transform; t != null; t = t.parent) { var b = t.gameObject.GetComponent<Rigidbody>(); if (b != null) return b; }
-				return null;
-			}
-		}
+		public Rigidbody attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody>(); } }
 		public Bounds bounds { get { return GetShape(out ColliderShape s) ? s.Aabb() : new Bounds(transform.position, Vector3.zero); } }
 		internal virtual bool GetShape(out ColliderShape s) { s = default(ColliderShape); return false; }
 	}
