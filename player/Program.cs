@@ -63,8 +63,9 @@ public static class Player
 				else Send(target, w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
 				break;
 			case "set":
-				Slider slider = At(w[1])?.GetComponent<Slider>();
-				Scrollbar bar = At(w[1])?.GetComponent<Scrollbar>();
+				GameObject moved = At(w[1]);
+				Slider slider = moved?.GetComponent<Slider>();
+				Scrollbar bar = moved?.GetComponent<Scrollbar>();
 				if (slider != null) slider.value = float.Parse(w[2], inv);
 				else if (bar != null) bar.value = float.Parse(w[2], inv);
 				else Console.WriteLine("no slider or scrollbar at " + w[1]);
