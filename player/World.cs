@@ -552,7 +552,7 @@ public static class World
 
 	// the chicken farm: its yard is in front of the root; its manager stands on the ground far ahead, just over 100 away
 	// from the root lifted for building (so it fills the yard, kept hidden, while the build is away) and just under 100
-	// once the root stands on the ground in play (so the yard shows, and the chickens hatched from then on walk about)
+	// once the root stands on the ground in play (so the yard shows, and its chickens walk about)
 	static void Farm(GameObject root)
 	{
 		GameObject chikens = B.Obj("chikens");
@@ -572,7 +572,7 @@ public static class World
 		pool.AddComponent<blooder>().tex = new Texture[] { new Texture2D(4, 4), new Texture2D(4, 4), new Texture2D(4, 4) };
 	}
 
-	// a chicken hatched into the hidden yard does not get the manager's messages: its prefab names the manager already
+	// a chicken: its prefab names the manager, which hands each one it hatches the yard's points
 	static GameObject Chicken(string name, int energy, int money, GameObject farm)
 	{
 		GameObject g = B.Obj(name, null, "enemy");

@@ -83,6 +83,23 @@ public class WorldJobsTests
 	}
 
 	[Fact]
+	public void MotorStandingUpAsAHingeTurnsEachWay()
+	{
+		// a motor wheel on the root's top, set to run as a hinge: left turns it one way, right the other
+		using (Game g = New(MotorWheel, RootTop))
+		{
+			g.Get<rull>("root/motor_wheel").is_wheel = false;
+			Play(g);
+			HingeJoint hinge = All<HingeJoint>().Single();
+			g.Run("press left", "wait 0.1");
+			Assert.Equal(50f, hinge.motor.targetVelocity);
+			g.Run("release left", "press right", "wait 0.1");
+			Assert.Equal(-50f, hinge.motor.targetVelocity);
+			g.Clean();
+		}
+	}
+
+	[Fact]
 	public void MotorsOfABrokenOffPieceRunFromTheControls()
 	{
 		// root - B - C, with a wheel and an axis on C: B breaks, C's parts get their own bodies
@@ -169,6 +186,26 @@ public class WorldJobsTests
 			g.Run(Cam + "TFire true", "wait 0.2");
 			Assert.True(g.At("body/turbina/part").GetComponent<ParticleEmitter>().emit);
 			Assert.True(Vector3.Dot(piece.velocity, turbina.right) > 1f);
+			g.Clean();
+		}
+	}
+
+	[Fact]
+	public void FloatStandingUprightBobsAtTheWaterLine()
+	{
+		// L - M over the pool, a float on M's front: when L breaks, M falls in and the float holds it at the water line
+		using (Game g = New(Body, RootLeft, Body, LLeft, Float, MFront))
+		{
+			Play(g);
+			g.Run("send root/body Damage 3", "wait 0.75");
+			Transform flt = g.At("body/float").transform;
+			float water = g.At("water").transform.position.y, high = flt.position.y;
+			for (int i = 0; i < 30; i++)
+			{
+				g.Run("wait 0.1");
+				high = System.Math.Max(high, flt.position.y);
+			}
+			Assert.InRange(high, water - 1f, water + 0.5f);
 			g.Clean();
 		}
 	}
@@ -294,6 +331,10 @@ public class WorldJobsTests
 			Assert.True(most > 2);
 			Assert.Equal(1, arc.positionCount);
 			Assert.Equal(g.At("wood_house"), g.At("root/electro").GetComponent<electro>().target);
+			// the build moved away from every enemy: the next check finds no target
+			g.At("root").transform.position += new Vector3(30f, 0f, 0f);
+			g.Run("wait 3.2");
+			Assert.Null(g.At("root/electro").GetComponent<electro>().target);
 			g.Clean();
 		}
 	}
@@ -368,6 +409,14 @@ public class WorldJobsTests
 			Assert.Contains(Engine.objects, o => o.GetComponent<chiken>() != null);
 			Play(g);
 			Assert.NotNull(g.At("chikens"));
+			// those hatched while it was hidden cluck and walk off too
+			var hidden = All<chiken>().ToList();
+			for (int i = 0; i < 61; i++)
+			{
+				g.Run("wait 0.1");
+				hidden.RemoveAll(c => c.GetComponent<AudioSource>().isPlaying);
+			}
+			Assert.Empty(hidden);
 			NavMeshAgent walker = null;
 			for (int i = 0; i < 40 && walker == null; i++)
 			{
@@ -377,9 +426,10 @@ public class WorldJobsTests
 			Assert.NotNull(walker);
 			g.Run("wait 0.0167");
 			Assert.True(walker.GetComponent<Animation>().IsPlaying("wak"));
-			// the first in the yard may be one hatched while it was hidden: it stands, and dies all the same
+			// hit again while its death sound plays, it dies once
 			chiken hen = g.Get<chiken>("chikens/chiken(Clone)");
 			int bolts = Bolts;
+			g.Message("chikens/chiken(Clone)", "AddDamage", 10);
 			g.Message("chikens/chiken(Clone)", "AddDamage", 10);
 			Assert.Equal(bolts + hen.money, Bolts);
 			Assert.Equal(1, Made("blood_fontain"));

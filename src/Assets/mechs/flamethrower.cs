@@ -117,7 +117,7 @@ public class flamethrower : MonoBehaviour {
 
 	IEnumerator PlaySound()
 	{
-		if (!aud.isPlaying) {
+		if (!aud.isPlaying || aud.clip == sounds [2]) {
 			aud.clip = sounds [0];
 			aud.Play ();
 			yield return new WaitForSeconds (sounds [0].length);

@@ -157,6 +157,8 @@ public class fly_force : MonoBehaviour {
 			vel = (point - prev) / Time.deltaTime;
 			prev = point;
 			} else {
+			fwd = transform.forward;
+			point = center.position;
 			vel = (center.position - prev) / Time.deltaTime;
 			prev = center.position;
 			}

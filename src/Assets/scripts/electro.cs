@@ -30,6 +30,7 @@ public class electro : MonoBehaviour {
             if(!custom_control)
             {
                 enemys = GameObject.FindGameObjectsWithTag("enemy");
+                target = null;
                 foreach(GameObject enemy in enemys)
                 {
                     if (Vector3.Distance(enemy.transform.position, transform.position) < shoot_dist)
@@ -67,6 +68,7 @@ public class electro : MonoBehaviour {
         {
             custom_can = false;
             enemys = GameObject.FindGameObjectsWithTag("enemy");
+            target = null;
             foreach (GameObject enemy in enemys)
             {
                 if (Vector3.Distance(enemy.transform.position, transform.position) < shoot_dist)

@@ -259,11 +259,11 @@ public class rull : MonoBehaviour {
 				}
 
 				if (invert == "up") {
-					mot.targetVelocity = speed;
+					mot.targetVelocity = -speed;
 				}
 
 				if (invert == "down") {
-					mot.targetVelocity = speed;
+					mot.targetVelocity = -speed;
 				}
 
 			} else {

@@ -33,7 +33,7 @@ public class water_object : MonoBehaviour{
 	void FixedUpdate (){
 		if(root_body != null){
 			tr_vel = (t.position - tr_prev_vel) / Time.deltaTime;
-			tr_prev_vel = t.position + transform.up/.5f;
+			tr_prev_vel = t.position;
 			
 			action_point = t.position;
 			

@@ -30,7 +30,7 @@ public class wood_house : MonoBehaviour {
 	
 	void AddDamage(int d){
 		energy -= d;
-		if (energy<=0){DeadExp();}
+		if (energy<=0 && energy+d>0){DeadExp();}
 		}
 	
 	void DeadLite(){

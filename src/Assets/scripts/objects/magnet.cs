@@ -28,7 +28,7 @@ void OnTriggerExit(Collider body)
 		if(bodies.Contains(body.GetComponent<Rigidbody>()))
 			bodies.Remove (body.GetComponent<Rigidbody>());
 }
-	void Update () {
+	void FixedUpdate () {
 		if(magnet_en)
 		for(int a = 0;a < bodies.Count;a++)
 		{

@@ -116,7 +116,7 @@ public class my_deform : MonoBehaviour{
   	Vector3 dir = Vector3.zero;
 		for(int a = 0;a < points.Length;a++)
 		{
-			if((points[a].localPosition - coll_point).magnitude < influense_dist)
+			if(points[a] != transform && (points[a].localPosition - coll_point).magnitude < influense_dist)
 			{
 				if((start_pos[a] - points[a].localPosition).magnitude < max_deform)
 				{

@@ -15,6 +15,7 @@ public class chiken : MonoBehaviour {
 
     public int energy = 10;
     public int money = 5;
+    private bool dead;
 
     void Awake()
     {
@@ -22,6 +23,10 @@ public class chiken : MonoBehaviour {
         anim = GetComponent<Animation>();
 
         agent = GetComponent<UnityEngine.AI.NavMeshAgent>();
+    }
+
+    void OnEnable()
+    {
         StartCoroutine(moving());
     }
 
@@ -76,6 +81,8 @@ public class chiken : MonoBehaviour {
 
     void Dead()
     {
+        if (dead) return;
+        dead = true;
         StartCoroutine("DeadSound");
         print("chiken dead");
         chiken_manager.SendMessage("ChikenDead", SendMessageOptions.DontRequireReceiver);

@@ -55,9 +55,9 @@ public class chiken_controller : MonoBehaviour {
 	        {
 	        	temp = Instantiate(gold_chiken, points[Random.Range(0,points.Length)].position,Quaternion.identity) as GameObject;
 	        }
-			temp.transform.SetParent(chikens.transform);
             temp.SendMessage("GetMama", gameObject, SendMessageOptions.DontRequireReceiver);
             temp.SendMessage("GetPoints", points, SendMessageOptions.DontRequireReceiver);
+			temp.transform.SetParent(chikens.transform);
             chiken_count++;
             yield return new WaitForSeconds(2f);
         }

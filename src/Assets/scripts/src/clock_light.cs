@@ -12,7 +12,7 @@ public class clock_light : MonoBehaviour {
 
     void Update()
     {
-        rot.y = Mathf.Abs(DateTime.Now.Hour - 12f) * 30f + DateTime.Now.Minute * 0.5f;
+        rot.y = Mathf.Abs(DateTime.Now.Hour + DateTime.Now.Minute / 60f - 12f) * 30f;
         rot.x = 19f;
         transform.eulerAngles = rot;
     }

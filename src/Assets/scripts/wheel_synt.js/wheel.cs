@@ -67,7 +67,7 @@ public class wheel : MonoBehaviour {
 				mot.targetVelocity = -speed;
 				mot.force = 100;}
 			if (direct == "lockal") {
-				mot.targetVelocity = speed;
+				mot.targetVelocity = -speed;
 				mot.force = 100;}
 			}
 		else {mot.targetVelocity = 0;mot.force=0;}
