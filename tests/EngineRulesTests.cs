@@ -306,7 +306,12 @@ public class EngineRulesTests
 		Assert.NotEqual(Color.red, own);
 		Assert.True(F<bool>(g.Cons, "can_create"));
 		// half a unit down into the root, then back
-		g.Run(Cam + "OpenAccurateEditing", Cam + "acc_y_minus true", "wait 0.25", Cam + "acc_y_minus false", Cam + "CloseAccurateEditing", "wait 0.3");
+		g.Run(Cam + "OpenAccurateEditing", Cam + "acc_y_minus true", "wait 0.1");
+		// still moving inside it: free only on a frame with no physics step since the last (one in six)
+		int free = 0;
+		for (int k = 0; k < 9; k++) { g.Run("wait 0.01"); if (F<bool>(g.Cons, "can_create")) free++; }
+		Assert.True(free <= 2, free + " of 9 frames free");
+		g.Run(Cam + "acc_y_minus false", Cam + "CloseAccurateEditing", "wait 0.3");
 		Assert.Equal(Color.red, r.material.color);
 		Assert.False(F<bool>(g.Cons, "can_create"));
 		g.Run(Cam + "Create");

@@ -20,14 +20,6 @@ public class creator_tester : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-        if (old_pos != transform.position ||  old_rot != transform.rotation)
-        {
-            old_pos = transform.position;
-            old_rot = transform.rotation;
-            collided = false;
-            StartCoroutine("Wait");
-        }
-
         if(waiting)
         {
             waiting = false;
@@ -41,6 +33,14 @@ public class creator_tester : MonoBehaviour {
                 rend.material.color = Color.red;
                 main_constructor.SendMessage("CanCreate", false, SendMessageOptions.DontRequireReceiver);
             }
+        }
+
+        if (old_pos != transform.position ||  old_rot != transform.rotation)
+        {
+            old_pos = transform.position;
+            old_rot = transform.rotation;
+            collided = false;
+            StartCoroutine("Wait");
         }
 	}
 
