@@ -262,6 +262,9 @@ public class StartJobsTests
 		Assert.True(g.Get<Text>("GUI/create_button/text").color.b < 0.9f);
 		g.Run("tap 100 100", Cam + "CreateButtonReady", Cam + "SelectObjsReady", "wait 0.1");
 		Assert.True(g.Get<Text>("GUI/create_button_select_obj/text").color.b < 0.9f);
+		// the part's base tapped twice: picked, then let go
+		g.Run(Tap(part.transform.Find("Cube")), Tap(part.transform.Find("Cube")));
+		Assert.Empty(GameObject.FindGameObjectWithTag("GUI").transform.Find("controls/cbutton1").GetComponent<custom_button>().objs);
 		g.Run(Tap(owheel), Cam + "SelectObjsReady");
 		string flip = g.Run(Tap(owheel));
 		Assert.Contains("Direct changet to", flip);
@@ -296,15 +299,21 @@ public class StartJobsTests
 		using var g = new Game();
 		g.Run("wait 1.5");
 		NewBuild(g, "mw");
+		// a gun picked before the wheel: each gets its own command and indicator
+		g.Run(Pick(g, System.Array.FindIndex(g.Cons.objs, o => o.name == "machine_gun")), Joint(g, 0), "wait 0.3", Cam + "Create");
 		int i = System.Array.FindIndex(g.Cons.objs, o => o.GetComponent<rull>() != null);
 		g.Run(Pick(g, i), Joint(g, 1), "wait 0.3", Cam + "Create", "wait 1");
-		Transform owheel = Blocks(g).Single().Find("owheel");
-		g.Run(Cam + "Controlsq", Cam + "CreateButton", "tap 100 100", Cam + "CreateButtonReady", Tap(owheel), Cam + "SelectObjsReady");
+		gun gn = Blocks(g)[0].GetComponent<gun>();
+		Transform owheel = Blocks(g)[1].Find("owheel");
+		g.Run(Cam + "Controlsq", Cam + "CreateButton", "tap 100 100");
+		g.Message("GUI/controls/custom_button(Clone)", "AddObj", gn.gameObject);
+		g.Run(Cam + "CreateButtonReady", Tap(owheel), Cam + "SelectObjsReady");
 		Assert.Contains("Direct changet to", g.Run(Tap(owheel)));
 		g.Run(Cam + "ChangeObjRotReady", Cam + "SelectIcoReady 0", Cam + "PlayButton false", "wait 1");
 		g.Run("send GUI/controls/cbutton1 buttonpress", "wait 0.1");
 		HingeJoint hinge = Object.FindObjectOfType<HingeJoint>();
 		Assert.Equal(50f, hinge.motor.targetVelocity);
+		Assert.True((bool)typeof(gun).GetField("fire_c", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(gn));
 		g.Run("send GUI/controls/cbutton1 buttonup", "wait 0.1");
 		Assert.Equal(0f, hinge.motor.targetVelocity);
 		g.Clean();

@@ -235,6 +235,8 @@ public class custom_button : MonoBehaviour {
                 }
                 directs[objs.IndexOf(add_obj)] = 1;
             }
+            else
+                indicators.Add(null);
 
             if (add_obj.tag == "fire_weapon")
             {
@@ -357,6 +359,8 @@ public class custom_button : MonoBehaviour {
     void AddObj(GameObject obj)
     {
         print(obj.name);
+        if (obj.GetComponent<conf_joint_rull>() && objs.Contains(obj.transform.Find("owheel").gameObject))
+            obj = obj.transform.Find("owheel").gameObject;
         if (objs.Contains(obj))
         {
             objs_count--;
@@ -364,8 +368,8 @@ public class custom_button : MonoBehaviour {
 
             if (obj.transform.parent.Find("Cube") != null)
                 obj.transform.parent.Find("Cube").GetComponent<Renderer>().material.color = start_color;
+            root_objs.RemoveAt(objs.IndexOf(obj));
             objs.Remove(obj);
-            root_objs.Remove(obj.transform.parent.gameObject);
         }
         else
         {
@@ -378,6 +382,8 @@ public class custom_button : MonoBehaviour {
                 {
                     root_objs.Add(obj.transform.parent.gameObject);
                 }
+                else
+                    root_objs.Add(obj.tag == "fire_weapon" ? obj : null);
             }
             else
             {
