@@ -509,7 +509,8 @@ public class WorldJobsTests
 			Assert.True(g.At("GUI/offer").activeSelf);
 			string[] lines = said.Split('\n');
 			double t = double.Parse(lines.Last(l => l.Trim().Length > 0), System.Globalization.CultureInfo.InvariantCulture);
-			if (said.Contains("Could not get NTP time")) Assert.InRange(t, time.LocalTime() - 5, time.LocalTime() + 5);
+			// milliseconds since 1900 either way
+			if (said.Contains("Could not get NTP time")) Assert.InRange(t, (time.LocalTime() - 5) * 1000, (time.LocalTime() + 5) * 1000);
 			else Assert.True(t > 3.8e12);
 		}
 	}

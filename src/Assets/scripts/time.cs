@@ -22,11 +22,14 @@ public class time : MonoBehaviour {
 
 
 			var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+			try{
 			socket.Connect(new IPEndPoint(addresses[0], 123));
 			socket.ReceiveTimeout = 1000;
 			socket.Send(ntpData);
 			socket.Receive(ntpData);
+			}finally{
 			socket.Close();
+			}
 
 			ulong intPart = (ulong)ntpData[40] << 24 | (ulong)ntpData[41] << 16 | (ulong)ntpData[42] << 8 | (ulong)ntpData[43];
 			ulong fractPart = (ulong)ntpData[44] << 24 | (ulong)ntpData[45] << 16 | (ulong)ntpData[46] << 8 | (ulong)ntpData[47];
@@ -43,7 +46,7 @@ public class time : MonoBehaviour {
 			Debug.Log (ex);
 			print (LocalTime());
 
-			return LocalTime ();
+			return LocalTime () * 1000;
 		}
 
 
@@ -65,11 +68,14 @@ public class time : MonoBehaviour {
 		address = Dns.GetHostEntry (server).AddressList;
 		ipEnd = new IPEndPoint (address [0], 123);
 		socet = new Socket (AddressFamily.InterNetwork , SocketType.Dgram , ProtocolType.Udp);
+		try {
 		socet.Connect (ipEnd);
 		socet.ReceiveTimeout = 3000;
 		socet.Send (ntpData);
 		socet.Receive (ntpData);
+		} finally {
 		socet.Close ();
+		}
 
 		ulong intPart = BitConverter.ToUInt32 (ntpData, 40);
 		ulong fractPart = BitConverter.ToUInt32(ntpData, 44);
