@@ -208,7 +208,10 @@ public class UsersJobsTests
 			g.Run(C + "GoToMainMenu", "wait 0.1", C + "OpenUsersMechs", "wait 0.2");
 			Assert.Equal(new[] { "b6", "b5", "b4", "b3", "b2", "b1" }, Names(g));
 			Assert.Equal("1/2", Text(g, "GUI/firebase/users_mechs/page"));
+			Sprite ico = g.Get<Image>(List + "/mech0/ico").sprite;
 			g.Run(C + "RightPage", "wait 0.1", C + "RightPage", "wait 0.1");
+			// the last page's icons go with their buttons
+			Assert.True(ico == null && ico.texture == null);
 			Assert.Equal(new[] { "b0" }, Names(g));
 			Assert.Equal("2/2", Text(g, "GUI/firebase/users_mechs/page"));
 			g.Run(C + "LeftPage", "wait 0.1");

@@ -152,6 +152,11 @@ public class firebase_manager : MonoBehaviour {
 
 	private void ShowPage(){
 		for (int i = 0; i < buttons.childCount; i++) {
+			Sprite ico = buttons.GetChild (i).Find ("ico").GetComponent<Image> ().sprite;
+			if (ico != mech_button.transform.Find ("ico").GetComponent<Image> ().sprite) {
+				Destroy (ico.texture);
+				Destroy (ico);
+			}
 			Destroy (buttons.GetChild (i).gameObject);
 		}
 		int pages = Mathf.Max (1, (mechs.Count + page_size - 1) / page_size);
