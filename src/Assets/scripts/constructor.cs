@@ -522,7 +522,8 @@ public class constructor : MonoBehaviour {
 				FileStream file = File.Open(f.FullName,FileMode.Open);
 				try{
 					data = (machine)bf.Deserialize(file);
-				}catch (ArgumentNullException){
+				}catch (Exception){
+					file.Close();
 					File.Delete (f.FullName);
 					File.Delete (Application.persistentDataPath + "/saves1/" + Path.GetFileNameWithoutExtension (f.Name) + ".jpg");
 
@@ -2316,7 +2317,11 @@ public class constructor : MonoBehaviour {
 		machine data = new machine ();
 		
 		file = File.Open (Application.persistentDataPath + "/saves1/" + t + ".gn", FileMode.Open);
+		try{
 		data = (machine)bf.Deserialize (file);
+		}catch(Exception){
+			data.object_tupe = new string[0];
+		}
 		
 		int counter = 0;
 		for (int i = 0; i < data.object_tupe.Length; i++) {
@@ -2724,7 +2729,7 @@ public class constructor : MonoBehaviour {
 				FileStream file = File.Open (Application.persistentDataPath + folder + file_load + ".gn", FileMode.Open);
 				try{
 					data = (machine)bf.Deserialize (file);
-				}catch(ArgumentNullException){
+				}catch(Exception){
 					load_mech_error.SetActive(true);
 					Debug.Log("error datas");
 				}
