@@ -212,17 +212,19 @@ public static class World
 		m.bayed = cost == 0;
 		m.img = B.Blank();
 		m.my_id = list.Count;
-		m.obj_prewiev = Preview(name, faces);
+		m.obj_prewiev = Preview(name, new Vector3(size.x, size.y, One.z), faces);
 		list.Add(g);
 		return g;
 	}
 
-	// the preview: the block's shape as a trigger that creator_tester watches, with its joints for the hole change
-	static GameObject Preview(string name, Vector3[] faces)
+	// the preview: the block's shape as a trigger that creator_tester watches (its cross-section, a unit out from its hole as
+	// every block reaches with its moving piece), with its joints for the hole change
+	static GameObject Preview(string name, Vector3 size, Vector3[] faces)
 	{
 		GameObject p = B.Obj(name + "_prewiev");
 		BoxCollider b = p.AddComponent<BoxCollider>();
 		b.center = C;
+		b.size = size;
 		b.isTrigger = true;
 		p.AddComponent<MeshFilter>();
 		p.AddComponent<MeshRenderer>().material = Mat();
