@@ -1595,6 +1595,7 @@ public class constructor : MonoBehaviour {
 			}
 			rename_window.SetActive(false);
 				if(File.Exists(Application.persistentDataPath + "/saves1/" + old_file + ".gn")){
+				if(File.Exists(Application.persistentDataPath + "/saves1/" + old_file + ".jpg"))
 				System.IO.File.Move(Application.persistentDataPath + "/saves1/" + old_file + ".jpg",
 								    Application.persistentDataPath + "/saves1/" + new_file + ".jpg");
 				System.IO.File.Move(Application.persistentDataPath + "/saves1/" + old_file + ".gn",
@@ -2470,6 +2471,7 @@ public class constructor : MonoBehaviour {
 		tex.Apply ();
 		byte[] byt = tex.EncodeToJPG (30);
 		File.WriteAllBytes (Application.persistentDataPath + folder_name + car_name + ".jpg", byt);
+		Destroy (tex);
 
 		root_gui.gameObject.SetActive (true);
 			SaveCar (folder_name);
@@ -2655,6 +2657,8 @@ public class constructor : MonoBehaviour {
 			recenter_button.SetActive (false);
 			for (int i = 0; i < buttons_scroll.childCount; i++) {
 				if (i != 0) {
+					Destroy (buttons_scroll.GetChild (i).Find ("ico").GetComponent<Image> ().sprite.texture);
+					Destroy (buttons_scroll.GetChild (i).Find ("ico").GetComponent<Image> ().sprite);
 					Destroy (buttons_scroll.GetChild (i).gameObject);
 				}
 			}
