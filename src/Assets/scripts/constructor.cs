@@ -522,7 +522,8 @@ public class constructor : MonoBehaviour {
 				FileStream file = File.Open(f.FullName,FileMode.Open);
 				try{
 					data = (machine)bf.Deserialize(file);
-				}catch (ArgumentNullException){
+				}catch (Exception){
+					file.Close();
 					File.Delete (f.FullName);
 					File.Delete (Application.persistentDataPath + "/saves1/" + Path.GetFileNameWithoutExtension (f.Name) + ".jpg");
 
@@ -1594,6 +1595,7 @@ public class constructor : MonoBehaviour {
 			}
 			rename_window.SetActive(false);
 				if(File.Exists(Application.persistentDataPath + "/saves1/" + old_file + ".gn")){
+				if(File.Exists(Application.persistentDataPath + "/saves1/" + old_file + ".jpg"))
 				System.IO.File.Move(Application.persistentDataPath + "/saves1/" + old_file + ".jpg",
 								    Application.persistentDataPath + "/saves1/" + new_file + ".jpg");
 				System.IO.File.Move(Application.persistentDataPath + "/saves1/" + old_file + ".gn",
@@ -2316,7 +2318,11 @@ public class constructor : MonoBehaviour {
 		machine data = new machine ();
 		
 		file = File.Open (Application.persistentDataPath + "/saves1/" + t + ".gn", FileMode.Open);
+		try{
 		data = (machine)bf.Deserialize (file);
+		}catch(Exception){
+			data.object_tupe = new string[0];
+		}
 		
 		int counter = 0;
 		for (int i = 0; i < data.object_tupe.Length; i++) {
@@ -2465,6 +2471,7 @@ public class constructor : MonoBehaviour {
 		tex.Apply ();
 		byte[] byt = tex.EncodeToJPG (30);
 		File.WriteAllBytes (Application.persistentDataPath + folder_name + car_name + ".jpg", byt);
+		Destroy (tex);
 
 		root_gui.gameObject.SetActive (true);
 			SaveCar (folder_name);
@@ -2650,6 +2657,8 @@ public class constructor : MonoBehaviour {
 			recenter_button.SetActive (false);
 			for (int i = 0; i < buttons_scroll.childCount; i++) {
 				if (i != 0) {
+					Destroy (buttons_scroll.GetChild (i).Find ("ico").GetComponent<Image> ().sprite.texture);
+					Destroy (buttons_scroll.GetChild (i).Find ("ico").GetComponent<Image> ().sprite);
 					Destroy (buttons_scroll.GetChild (i).gameObject);
 				}
 			}
@@ -2724,7 +2733,7 @@ public class constructor : MonoBehaviour {
 				FileStream file = File.Open (Application.persistentDataPath + folder + file_load + ".gn", FileMode.Open);
 				try{
 					data = (machine)bf.Deserialize (file);
-				}catch(ArgumentNullException){
+				}catch(Exception){
 					load_mech_error.SetActive(true);
 					Debug.Log("error datas");
 				}
