@@ -2657,8 +2657,9 @@ public class constructor : MonoBehaviour {
 			recenter_button.SetActive (false);
 			for (int i = 0; i < buttons_scroll.childCount; i++) {
 				if (i != 0) {
-					Destroy (buttons_scroll.GetChild (i).Find ("ico").GetComponent<Image> ().sprite.texture);
-					Destroy (buttons_scroll.GetChild (i).Find ("ico").GetComponent<Image> ().sprite);
+					Sprite ico = buttons_scroll.GetChild (i).Find ("ico").GetComponent<Image> ().sprite;
+					Destroy (ico.texture);
+					Destroy (ico);
 					Destroy (buttons_scroll.GetChild (i).gameObject);
 				}
 			}
