@@ -1,4 +1,4 @@
-// The engine's rules (issue 3) and its physics (issue 4), each seen through the game's own scripts as the player runs them.
+// The engine's rules and its physics, each seen through the game's own scripts as the player runs them.
 #pragma warning disable SYSLIB0011
 using System.Globalization;
 using System.IO;
@@ -58,7 +58,7 @@ public class EngineRulesTests
 
 	static void Near(Vector3 want, Vector3 got, float d = 1e-3f) { Assert.True((want - got).magnitude < d, want + " != " + got); }
 
-	// ---- issue 3: engine rules ----
+	// ---- engine rules ----
 
 	[Fact]
 	public void Scene_wakes_once_built_and_hidden_objects_wake_when_shown()
@@ -276,7 +276,7 @@ public class EngineRulesTests
 		Assert.NotEqual(id, other.Cons.device_id);
 	}
 
-	// ---- issue 4: physics ----
+	// ---- physics ----
 
 	[Fact]
 	public void A_tap_on_a_joint_puts_the_preview_on_it()

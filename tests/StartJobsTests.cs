@@ -1,4 +1,4 @@
-// The start's jobs (DESIGN.md 1-7, 9, 10, 12, 14, 15), each through the scenes as the player builds them.
+// The start's jobs, each through the scenes as the player builds them.
 using System.Globalization;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 13 from the player: users' builds (send, browse by date, by rating, mine, page by page, try, vote, save another's, saved list),
+// From the player: users' builds (send, browse by date, by rating, mine, page by page, try, vote, save another's, saved list),
 // and the branches it rests on.
 using System.Collections.Generic;
 using System.Globalization;

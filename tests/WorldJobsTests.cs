@@ -1,4 +1,4 @@
-// Jobs 8, 11, 16, 17, 18, 19: the parts in play, the targets and enemies, sounds, effects, network time and the
+// The parts in play, the targets and enemies, sounds, effects, network time and the
 // developer's tools, run through the scenes as the player builds them.
 using System.Linq;
 using UnityEngine;
@@ -41,7 +41,7 @@ public class WorldJobsTests
 	static float Turn(Quaternion q) { return 2f * (float)System.Math.Acos(System.Math.Min(1f, System.Math.Abs(q.w))) * Mathf.Rad2Deg; }
 	static int Made(string name) { return Engine.objects.Count(o => o.name == name + "(Clone)"); }
 
-	// ---- job 8: each part in play ----
+	// ---- each part in play ----
 
 	[Fact]
 	public void HingesTurnFromTheControlsInPlay()
@@ -397,7 +397,7 @@ public class WorldJobsTests
 		}
 	}
 
-	// ---- job 11: targets and enemies ----
+	// ---- targets and enemies ----
 
 	[Fact]
 	public void ChickensHatchWhileTheBuildIsAwayWalkInPlayAndDie()
@@ -480,7 +480,7 @@ public class WorldJobsTests
 		}
 	}
 
-	// ---- job 16: sound and music ----
+	// ---- sound and music ----
 
 	[Fact]
 	public void MusicFadesInAmbientLoopsAtTheMusicVolumeExplosionsSound()
@@ -507,7 +507,7 @@ public class WorldJobsTests
 		}
 	}
 
-	// ---- job 17: effects ----
+	// ---- effects ----
 
 	[Fact]
 	public void EffectsComeApartFlyAndGo()
@@ -548,7 +548,7 @@ public class WorldJobsTests
 		}
 	}
 
-	// ---- job 18: network time ----
+	// ---- network time ----
 
 	[Fact]
 	public void OfferAsksTheNetworkTimeAndFallsBackOffline()
@@ -565,7 +565,7 @@ public class WorldJobsTests
 		}
 	}
 
-	// ---- job 19: the developer's tools ----
+	// ---- the developer's tools ----
 
 	[Fact]
 	public void DeveloperToolsMeasureCheckAndSwitch()
