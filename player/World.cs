@@ -711,7 +711,7 @@ public static class World
 		// the show-touches option in the menu, and the marks it leaves
 		GameObject touches = B.Ui("touches", gui.Find("menu_window"));
 		Toggle tog = touches.AddComponent<Toggle>();
-		ocal_localisatorl ol = B.Label("Label", touches.transform).gameObject.AddComponent<ocal_localisatorl>();
+		local_localisator ol = B.Label("Label", touches.transform).gameObject.AddComponent<local_localisator>();
 		ol.en = "Show touches";
 		ol.ru = "Показывать касания";
 		ol.cn = "显示触摸";

@@ -116,7 +116,7 @@ public class StartJobsTests
 		getmytext[] texts = Object.FindObjectsOfType<getmytext>();
 		Assert.NotEmpty(texts);
 		foreach (getmytext t in texts) Assert.Equal(local.language[t.my_id].Replace("__", "\n"), t.GetComponent<Text>().text);
-		foreach (ocal_localisatorl t in Object.FindObjectsOfType<ocal_localisatorl>()) Assert.Equal(lang == "Russian" ? t.ru : t.en, t.GetComponent<Text>().text);
+		foreach (local_localisator t in Object.FindObjectsOfType<local_localisator>()) Assert.Equal(lang == "Russian" ? t.ru : t.en, t.GetComponent<Text>().text);
 		foreach (help_localise t in Object.FindObjectsOfType<help_localise>()) if (t.GetComponent<Text>() != null) Assert.Equal(lang == "Russian" ? t.txt_ru : t.txt_en, t.GetComponent<Text>().text);
 		g.Clean();
 	}

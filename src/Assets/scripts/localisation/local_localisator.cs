@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ocal_localisatorl : MonoBehaviour {
+public class local_localisator : MonoBehaviour {
    public string en;
    public string ru;
    public string cn;
