@@ -529,21 +529,20 @@ public class constructor : MonoBehaviour {
 
 					return;
 				}
-				machine temp = data;
 				file.Close();
-				if(temp.block_id == null){
+				if(data.block_id == null){
 					Debug.Log("block id null");
-					temp.block_id = new string[temp.obj_count];
+					data.block_id = new string[data.obj_count];
 				}
-				for(int i = 0; i < temp.block_id.Length; i++){
-					temp.block_id[i] = device_id;
+				for(int i = 0; i < data.block_id.Length; i++){
+					data.block_id[i] = device_id;
 				}
-				Debug.Log(temp.block_id[0]);
+				Debug.Log(data.block_id[0]);
 				Debug.Log(device_id);
 				BinaryFormatter newbf = new BinaryFormatter();
 				File.Delete(f.FullName);
 				FileStream fil = File.Create(f.FullName);
-				newbf.Serialize(fil,temp);
+				newbf.Serialize(fil,data);
 				fil.Close();
 			}
 		}
@@ -1497,7 +1496,7 @@ public class constructor : MonoBehaviour {
 				if (!constructor_gui.GetComponent<click_tester> ().down && Input.GetMouseButtonDown (0)) {
 					ray = cam.ScreenPointToRay(new Vector3 (Input.mousePosition.x, Input.mousePosition.y,5));
 					Physics.Raycast(ray, out hit);
-					if (hit.collider != null && hit.transform.root .name == "root" || hit.collider != null && (hit.transform).name == "root") {
+					if (hit.collider != null && hit.transform.root .name == "root" || hit.collider != null && hit.transform.name == "root") {
 						if(hit.collider.transform.name == "joint"){
 							orbit_cam.SendMessage("NewTarget",hit.collider.transform.parent,SendMessageOptions.DontRequireReceiver);
 						}
@@ -1511,7 +1510,7 @@ public class constructor : MonoBehaviour {
 					if(Input.GetTouch(0).phase == TouchPhase.Began){
 						ray = cam.ScreenPointToRay(new Vector3 (Input.GetTouch(0).position.x, Input.GetTouch(0).position.y,5));
 						Physics.Raycast(ray, out hit);
-						if (hit.collider != null && hit.transform.root .name == "root" || hit.collider != null && (hit.transform).name == "root") {
+						if (hit.collider != null && hit.transform.root .name == "root" || hit.collider != null && hit.transform.name == "root") {
 							if(hit.collider.transform.name == "joint"){
 								orbit_cam.SendMessage("NewTarget",hit.collider.transform.parent,SendMessageOptions.DontRequireReceiver);
 							}
@@ -1976,7 +1975,7 @@ public class constructor : MonoBehaviour {
 		if (state == "constructor" || state == "no_money" ) {
 			if (analit != null) {
 				analit.SendMessage("SetCat", "money", SendMessageOptions.DontRequireReceiver);
-				analit.SendMessage("SendEvent", ("OpenShop").ToString(), SendMessageOptions.DontRequireReceiver);
+				analit.SendMessage("SendEvent", "OpenShop", SendMessageOptions.DontRequireReceiver);
 			}
 			no_money_window.SetActive(false);
 			state = "shop";
@@ -2142,7 +2141,6 @@ public class constructor : MonoBehaviour {
 			}
 		} //Create
 		if (state == "destroy" && temp_obj != null) {
-			menu_image[] imgs = temp_obj.GetComponentsInChildren<menu_image>();
 			UpdateMoney();
 			temp_obj.transform.SetParent (null);
 			Destroy(temp_obj);
@@ -2191,10 +2189,8 @@ public class constructor : MonoBehaviour {
 	private IEnumerator CheckBuildBan(){
 		yield return new WaitForSeconds (0.1f);
 		can_build_ban = false;
-		bool clear = true;
 		for (int i = 0; i < root_obj.transform.childCount; i++) {
 			if (root_obj.transform.GetChild(i).name != "joint") {
-				clear = false;
 				if(root_obj.transform.GetChild(i).GetComponent<menu_image>().block_id != device_id){
 					Debug.Log(root_obj.transform.GetChild(i).name);
 					can_build_ban = true;
@@ -2535,11 +2531,8 @@ public class constructor : MonoBehaviour {
 			data.buttons = new CustomButton[data.custom_buttons_count];
 			for(int i = 0; i < data.custom_buttons_count; i++){
 				data.buttons[i] = new CustomButton();
-				Vector2 size = root_gui.GetComponent<RectTransform>().sizeDelta;
-				float x = btns[i].GetComponent<RectTransform>().anchoredPosition.x;
-				data.buttons[i].pos_x = x;
-				float y = btns[i].GetComponent<RectTransform>().anchoredPosition.y;
-				data.buttons[i].pos_y = y;
+				data.buttons[i].pos_x = btns[i].GetComponent<RectTransform>().anchoredPosition.x;
+				data.buttons[i].pos_y = btns[i].GetComponent<RectTransform>().anchoredPosition.y;
 				data.buttons[i].objs_indexies = btns[i].GetComponent<custom_button>().objs_indexis;
 				data.buttons[i].directs = btns[i].GetComponent<custom_button>().directs;
 				data.buttons[i].ico = btns[i].GetComponent<custom_button>().ico_index;
@@ -2609,8 +2602,7 @@ public class constructor : MonoBehaviour {
 			state = "main_menu";
 			UpdateMoney ();
 			deleted_gold = 0;
-			string temp_shot_name = root_obj.GetComponent<obj_tupe> ().build_name;
-			car_name = temp_shot_name;
+			car_name = root_obj.GetComponent<obj_tupe> ().build_name;
 			after_save_state = "loading";
 			EnterEnded ("/saves1/");
 			if (analit != null) {
@@ -2811,11 +2803,8 @@ public class constructor : MonoBehaviour {
 				GameObject tmp = Instantiate(this.custom_button) as GameObject;
 				tmp.name = "cbutton" + (i + 1);
 				tmp.transform.SetParent(game_gui);
-				float x = data.buttons[i].pos_x;
-				float y = data.buttons[i].pos_y;
-				Vector2 pos = new Vector2(x,y);
 				tmp.transform.localScale = new Vector3(1f,1f,1f);
-				tmp.GetComponent<RectTransform>().anchoredPosition = pos;
+				tmp.GetComponent<RectTransform>().anchoredPosition = new Vector2(data.buttons[i].pos_x,data.buttons[i].pos_y);
 				tmp.GetComponent<custom_button>().objs_indexis = data.buttons[i].objs_indexies;
 				tmp.GetComponent<custom_button>().directs = data.buttons[i].directs;
 				tmp.GetComponent<custom_button>().ico_index = data.buttons[i].ico;
