@@ -186,7 +186,7 @@ public class constructor : MonoBehaviour {
 	private GameObject create_button_ready;
 	private GameObject create_button_select_obj;
 	private int custom_buttons_count = 0;
-	private GameObject change_boj_rot_help;
+	private GameObject change_obj_rot_help;
 	private GameObject select_ico_window;
 	private GameObject delete_button_help;
 
@@ -378,7 +378,7 @@ public class constructor : MonoBehaviour {
 		create_button_menu = root_gui.transform.Find ("create_button").gameObject;
 		create_button_ready = create_button_menu.transform.Find ("ready").gameObject;
 		create_button_select_obj = root_gui.transform.Find ("create_button_select_obj").gameObject;
-		change_boj_rot_help = root_gui.transform.Find ("create_button_rot_obj").gameObject;
+		change_obj_rot_help = root_gui.transform.Find ("create_button_rot_obj").gameObject;
 		delete_button_help = root_gui.transform.Find ("destroy_button_help").gameObject;
 		select_ico_window = root_gui.transform.Find ("create_button_ico").gameObject;
 		
@@ -963,7 +963,7 @@ public class constructor : MonoBehaviour {
 		controls_q.SetActive (false);
 		create_button_menu.SetActive (false);
 		create_button_select_obj.SetActive (false);
-		change_boj_rot_help.SetActive (false);
+		change_obj_rot_help.SetActive (false);
 		select_ico_window.SetActive (false);
 		if (temp_obj != null) {
 			game_gui.gameObject.SetActive (true);
@@ -1018,7 +1018,7 @@ public class constructor : MonoBehaviour {
 		if (temp_obj.GetComponent<custom_button> ().objs_count > 0) {
 			game_gui.gameObject.SetActive (true);
 			create_button_select_obj.SetActive (false);
-			change_boj_rot_help.SetActive(true);
+			change_obj_rot_help.SetActive(true);
 			temp_obj.SendMessage("RotIndicator", SendMessageOptions.DontRequireReceiver);
 			state = "change_objs_rotation";
 		} else {
@@ -1027,7 +1027,7 @@ public class constructor : MonoBehaviour {
 	}
 
 	public void ChangeObjRotReady(){
-		change_boj_rot_help.SetActive (false);
+		change_obj_rot_help.SetActive (false);
 		select_ico_window.SetActive (true);
 		state = "select_ico";
 	}
@@ -2784,10 +2784,10 @@ public class constructor : MonoBehaviour {
 
 						all_transforms = root_obj.GetComponentsInChildren<Transform> ();
 
-						for (int jnx = 0; jnx < all_transforms.Length; jnx++) {
+						for (int j = 0; j < all_transforms.Length; j++) {
 
-							if (data.chaild_of [i] == jnx) {
-								temp_obj.transform.SetParent (all_transforms[jnx]);
+							if (data.chaild_of [i] == j) {
+								temp_obj.transform.SetParent (all_transforms[j]);
 							}
 						}
 						temp_obj = null;
