@@ -169,7 +169,7 @@ public class fly_force : MonoBehaviour {
 
 		if (invert) {
 			}
-		angle_fire = Mathf.Atan2 (Vector3.Dot (fwd, Vector3.Cross (right, vel.normalized)), Vector3.Dot (right, vel.normalized)) * 57.29578f;
+		angle_fire = Mathf.Atan2 (Vector3.Dot (fwd, Vector3.Cross (right, vel.normalized)), Vector3.Dot (right, vel.normalized)) * Mathf.Rad2Deg;
 		angle_fire = angle_fire / 90f;
 
 		
