@@ -16,7 +16,7 @@ public class water_object : MonoBehaviour{
 	
 	//triger vars
 	private Vector3 	tr_vel;
-	private Vector3		tr_prev_vel;
+	private Vector3		tr_prev_pos;
 	
 	private Transform	t;
 	
@@ -32,8 +32,8 @@ public class water_object : MonoBehaviour{
 	
 	void FixedUpdate (){
 		if(root_body != null){
-			tr_vel = (t.position - tr_prev_vel) / Time.deltaTime;
-			tr_prev_vel = t.position;
+			tr_vel = (t.position - tr_prev_pos) / Time.deltaTime;
+			tr_prev_pos = t.position;
 			
 			action_point = t.position;
 			
