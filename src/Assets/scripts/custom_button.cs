@@ -110,8 +110,7 @@ public class custom_button : MonoBehaviour {
 
     void ReCheckIndexis()
     {
-        GameObject fr = GameObject.FindGameObjectWithTag("Player");
-        Transform[] trans = fr.GetComponentsInChildren<Transform>();
+        Transform[] trans = GameObject.FindGameObjectWithTag("Player").GetComponentsInChildren<Transform>();
         foreach (GameObject add_obj in objs)
         {
             for (int a = 0; a < trans.Length; a++)
@@ -131,8 +130,7 @@ public class custom_button : MonoBehaviour {
         directs = new int[objs.Count];
         
 
-        GameObject fr = GameObject.FindGameObjectWithTag("Player");
-        Transform[] trans = fr.GetComponentsInChildren<Transform>();
+        Transform[] trans = GameObject.FindGameObjectWithTag("Player").GetComponentsInChildren<Transform>();
         foreach (GameObject add_obj in objs)
         {
             for (int a = 0; a < trans.Length; a++)
@@ -248,8 +246,7 @@ public class custom_button : MonoBehaviour {
 
     void LoadObjects()
     {
-        GameObject fr = GameObject.FindGameObjectWithTag("Player");
-        Transform[] trans = fr.GetComponentsInChildren<Transform>();
+        Transform[] trans = GameObject.FindGameObjectWithTag("Player").GetComponentsInChildren<Transform>();
         objs = new List<GameObject>(new GameObject[objs_indexis.Length]);
         root_objs = new List<GameObject>(new GameObject[objs_indexis.Length]);
 

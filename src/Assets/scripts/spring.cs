@@ -55,8 +55,7 @@ public class spring : MonoBehaviour {
 		if (joint != null)
 		{
 
-		ConfigurableJointMotion tmotio = ConfigurableJointMotion.Locked;
-		tmotio = ConfigurableJointMotion.Limited;
+		ConfigurableJointMotion tmotio = ConfigurableJointMotion.Limited;
 		joint.zMotion = tmotio;
 		tmotio = ConfigurableJointMotion.Locked;
 

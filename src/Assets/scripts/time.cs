@@ -35,7 +35,6 @@ public class time : MonoBehaviour {
 			ulong fractPart = (ulong)ntpData[44] << 24 | (ulong)ntpData[45] << 16 | (ulong)ntpData[46] << 8 | (ulong)ntpData[47];
 
 			var milliseconds = (intPart * 1000) + ((fractPart * 1000) / 0x100000000L);
-			var networkDateTime = (new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc)).AddMilliseconds((long)milliseconds);
 			return milliseconds;
 
 		}

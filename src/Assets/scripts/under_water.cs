@@ -15,8 +15,8 @@ public class under_water : MonoBehaviour {
 	void Awake () {
 
 		water = GameObject.FindGameObjectWithTag ("water").transform;
-		normal_angle = water.eulerAngles + Vector3.zero;
-		up_color = RenderSettings.fogColor + new Color();
+		normal_angle = water.eulerAngles;
+		up_color = RenderSettings.fogColor;
 		up_desteny = RenderSettings.fogDensity;
 
 	}

@@ -33,7 +33,7 @@ void CheckDamage()
       GameObject gm = transform.GetChild (a).gameObject;
       par = gm.transform.parent;
       gm.transform.SetParent (null);
-      gm.gameObject.SendMessage ("YouOldParent",par,SendMessageOptions.DontRequireReceiver);
+      gm.SendMessage ("YouOldParent",par,SendMessageOptions.DontRequireReceiver);
       a--;
     }
     Destroy (gameObject);
