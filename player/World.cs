@@ -711,10 +711,10 @@ public static class World
 		// the show-touches option in the menu, and the marks it leaves
 		GameObject touches = B.Ui("touches", gui.Find("menu_window"));
 		Toggle tog = touches.AddComponent<Toggle>();
-		local_localisator ol = B.Label("Label", touches.transform).gameObject.AddComponent<local_localisator>();
-		ol.en = "Show touches";
-		ol.ru = "Показывать касания";
-		ol.cn = "显示触摸";
+		local_localisator localisator = B.Label("Label", touches.transform).gameObject.AddComponent<local_localisator>();
+		localisator.en = "Show touches";
+		localisator.ru = "Показывать касания";
+		localisator.cn = "显示触摸";
 		GameObject clicks = B.Ui("clicks", gui);
 		clicks.GetComponent<RectTransform>().sizeDelta = new Vector2(Screen.width, Screen.height);
 		show_clicks sc = clicks.AddComponent<show_clicks>();
