@@ -201,7 +201,7 @@ public class constructor : MonoBehaviour {
 	private GameObject menu;
 	private GameObject play_button;
 	private GameObject rot_button;
-	private GameObject rotten_button;
+	private GameObject rot_ten_button;
 	private GameObject cos_conrol_button;
 	private GameObject menu_button;
 	private GameObject del_help;
@@ -363,7 +363,7 @@ public class constructor : MonoBehaviour {
 
 		menu = root_gui.transform.Find ("menu_window").gameObject;
 		play_button = root_gui.transform.Find("constructor/play").gameObject;
-		rotten_button = root_gui.transform.Find("constructor/rot_ten").gameObject;
+		rot_ten_button = root_gui.transform.Find("constructor/rot_ten").gameObject;
 		rot_button = root_gui.transform.Find ("constructor/rot").gameObject;
 		cos_conrol_button = root_gui.transform.Find ("constructor/cos_control").gameObject;
 		menu_button = root_gui.transform.Find ("constructor/menu").gameObject;
@@ -2245,7 +2245,7 @@ public class constructor : MonoBehaviour {
 				}
 				scroll.gameObject.SetActive(true);
 				play_button.SetActive(true);
-				rotten_button.SetActive(true);
+				rot_ten_button.SetActive(true);
 				rot_button.SetActive(true);
 				cos_conrol_button.SetActive(true);
 				change_hole_button.SetActive(true);
@@ -2260,7 +2260,7 @@ public class constructor : MonoBehaviour {
 			} else if (state == "constructor") {
 				scroll.gameObject.SetActive(false);
 				play_button.SetActive(false);
-				rotten_button.SetActive(false);
+				rot_ten_button.SetActive(false);
 				rot_button.SetActive(false);
 				cos_conrol_button.SetActive(false);
 				change_hole_button.SetActive(false);
