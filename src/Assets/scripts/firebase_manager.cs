@@ -151,9 +151,10 @@ public class firebase_manager : MonoBehaviour {
 	}
 
 	private void ShowPage(){
+		Sprite prefab_ico = mech_button.transform.Find ("ico").GetComponent<Image> ().sprite;
 		for (int i = 0; i < buttons.childCount; i++) {
 			Sprite ico = buttons.GetChild (i).Find ("ico").GetComponent<Image> ().sprite;
-			if (ico != mech_button.transform.Find ("ico").GetComponent<Image> ().sprite) {
+			if (ico != prefab_ico) {
 				Destroy (ico.texture);
 				Destroy (ico);
 			}
