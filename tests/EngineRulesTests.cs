@@ -47,7 +47,7 @@ public class EngineRulesTests
 
 	static Transform Preview() { return Object.FindObjectOfType<creator_tester>().transform; }
 
-	static T F<T>(object o, string field)
+	internal static T F<T>(object o, string field)
 	{
 		return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 	}

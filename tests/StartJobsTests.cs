@@ -313,7 +313,7 @@ public class StartJobsTests
 		g.Run("send GUI/controls/cbutton1 buttonpress", "wait 0.1");
 		HingeJoint hinge = Object.FindObjectOfType<HingeJoint>();
 		Assert.Equal(50f, hinge.motor.targetVelocity);
-		Assert.True((bool)typeof(gun).GetField("fire_c", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(gn));
+		Assert.True(EngineRulesTests.F<bool>(gn, "fire_c"));
 		g.Run("send GUI/controls/cbutton1 buttonup", "wait 0.1");
 		Assert.Equal(0f, hinge.motor.targetVelocity);
 		g.Clean();
